@@ -26,7 +26,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             _packageIDs.Add("Other", this.otherFM);
 
             // After MakeDataBoms, the builder holds the design BOM text that is logged here.
-            _dataBoms = MakeDataBoms(new EdsBom(), _rootGuid.Value, false);
+            _dataBoms = MakeDataBoms(new EdsBom(), _rootGuid.Value, false, 1, 0);
 
             _designBomData = _stringBuilder.ToString();
             

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Velririx.Net.SqlComponent;
 using System.Data;
 using System.ServiceModel;
-using EDS.WSEDS;
-using Jalnovik.EDS.ConvertToPackage.ConvertCommand;
 using System.IO;
 
 namespace Jalnovik.EDS.ConvertToPackage
@@ -378,7 +375,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                     rootBom = rootBomAfter;
                 }
             }
-            SortChilds(rootBom, needSplitPackage);//按PETStandard规则排序
+            SortChilds(rootBom, needSplitPackage, 1);//按PETStandard规则排序
             _bomData = ShowBomData(rootBom, Velririx.EDS.ExcelAddIn.LanguagePackage.LanguageHelper_ConvertToPackage.GetString("BomChange_DataBom"));
             WritingLog(_bomData, LogType.ManufacturingBomData);
             // The packing quantity check is skipped when the PETStandard run flag is set.

@@ -390,8 +390,8 @@ namespace Jalnovik.EDS.ConvertToPackage
             {
                 // A part packaged by two packages, or reaching two FMs, is removed from
                 // _sourceBoms. In the two-FM case the path is also moved to the "Other" FM.
-                case ErrorType.E_TWOBYPACKAGE:
-                case ErrorType.A_TWOBYPACKAGE:
+                case ErrorType.E_TWOBYAE:
+                case ErrorType.A_TWOBYAE:
                     error.PartPath = packagePart.ParentPackage.Values.ToList();
                     if (_sourceBoms.ContainsKey(packagePart.PartNo))
                     {
@@ -422,7 +422,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             string loop;
             BusinessCommon.TryGet3DLoopName(partNo, out tempPartNo, out loop);
             // A package that was already built is cloned from the cached entry. Fields the cached
-            // entry still lacks, such as F3007 and, for VPD, F3101, are filled in from this path.
+            // entry still lacks, such as F3007 and, for A, F3101, are filled in from this path.
             if (_packageIDs.ContainsKey(partNo))
             {
                 newPart = new BomJoinPartBase(_packageIDs[partNo], true);
@@ -430,7 +430,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                 {
                     _packageIDs[partNo].F3007 = bomPath.F3007;
                 }
-                if (newPart.DrawingTypeCode == (int)DrawingTypeCode.VPD)
+                if (newPart.DrawingTypeCode == (int)DrawingTypeCode.A)
                 {
                     if (BusinessCommon.IsEmpty(_packageIDs[partNo].F3101) && _packageIDs[partNo].EdsTypeChanges.Contains(PartUnStandardType.DIFFERENTMP) == false)
                     {
@@ -478,7 +478,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                             }
                         }
                     }
-                    if (newPart.DrawingTypeCode == (int)DrawingTypeCode.VPD)
+                    if (newPart.DrawingTypeCode == (int)DrawingTypeCode.A)
                     {
                         newPart.F3007 = bomPath.F3007;
                         newPart.F3101 = bomPath.F3101;
@@ -539,7 +539,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                         }
                     }
                     newPart.F3007 = bomPath.F3007;
-                    if (newPart.DrawingTypeCode == (int)DrawingTypeCode.VPD)
+                    if (newPart.DrawingTypeCode == (int)DrawingTypeCode.A)
                     {
                         newPart.F3100 = null;
                         newPart.F3102 = null;

@@ -137,7 +137,7 @@ public partial class BomChange
                     // set on the current branch; every ancestor on the path is then queued for
                     // deletion, and any ancestor that already carries F3006 or F3007 is reported
                     // once per part number and drawing type.
-                    if (BusinessCommon.GetPackageType(current2.F3100, current2.F3007) == FmPackageType.PACKAGE) {
+                    if (BusinessCommon.GetPackageType(current2.F3100, current2.F3007) == PackageIdentityType.PackagePart) {
 						flag = false;
 						if (BusinessCommon.IsEmpty(parent.CurrentFMNo)) {
 							current2.LoopNo = edsBom.LoopNo;

@@ -37,11 +37,11 @@ namespace Jalnovik.EDS.ConvertToPackage
 
                 if (item.Value.PackageSplitByPart)
                 {
-                    allCurrentDrawingInfo = this.GetDataPackageSplitByPart(fmPart, allCurrentDrawingInfo, item, cons, dicPbods, edsDbPropertys, ref mainPartInfo, ref allQty);
+                    allCurrentDrawingInfo = GetDataPackageSplitByPart(fmPart, allCurrentDrawingInfo, item, cons, dicPbods, edsDbPropertys, ref mainPartInfo, ref allQty);
                 }
                 else
                 {
-                    allCurrentDrawingInfo = this.GetDataPackageSplitByDrawingNo(fmPart, allCurrentDrawingInfo, item, cons, dicPbods, edsDbPropertys, ref mainPartInfo, ref allQty);
+                    allCurrentDrawingInfo = GetDataPackageSplitByDrawingNo(fmPart, allCurrentDrawingInfo, item, cons, dicPbods, edsDbPropertys, ref mainPartInfo, ref allQty);
                 }
 
                 // A rule whose total range excludes the collected quantity is not applied, and its

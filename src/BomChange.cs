@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Jalnovik.EDS.Support;
 
 namespace Jalnovik.EDS.ConvertToPackage
 {
