@@ -6,7 +6,7 @@ namespace Jalnovik.EDS.ConvertToPackage
 {
     public class BomJoinPartBase : IComparable
     {
-        private int IDENTITYSPECTION = 1;
+        private static int IDENTITYSPECTION = 1;
         public BomJoinPartBase(BomJoinPartBase bomBase, bool copyPartInfo)
         {
             this.LoopName = bomBase.LoopName;
@@ -74,7 +74,7 @@ namespace Jalnovik.EDS.ConvertToPackage
         public BomJoinPartBase()
         {
             
-            // The counter starts at 1 on every instance, so a line built here always gets ID 2.
+            // The counter is shared by all lines, so each line built here gets the next ID.
             IDENTITYSPECTION++;
             this._ID = IDENTITYSPECTION;
             this.ParentPathBomId = new List<object>();
@@ -84,8 +84,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             // bom is dereferenced here before any null check, so it must never be null; the later
             // `bom != null` test cannot be reached with a null bom.
             Type partType = bom.GetType();
-            // IDENTITYSPECTION is an instance field that starts at 1, so a line built here gets ID
-            // 1 and its counter moves on to 2.
+            // IDENTITYSPECTION is shared by all lines, so a line built here takes the next ID.
             this._ID = IDENTITYSPECTION++;
             this.Batch = "";
             this.BomRootGuid = bom.BomRootOrgGuid;
@@ -190,32 +189,32 @@ namespace Jalnovik.EDS.ConvertToPackage
             this.Qty = bom.Qty;
         }
         /// <summary>
-        /// The ID is assigned lazily from this instance's counter while _ID is still -1. The
-        /// counter resets to 1 once it reaches int.MaxValue - 1, so it cannot overflow.
+        /// The ID is assigned lazily from the shared counter while _ID is still -1. The counter
+        /// resets to 1 once it reaches int.MaxValue - 1, so it cannot overflow.
         /// </summary>
         public int ID
         {
             get
             {
-                if (this.IDENTITYSPECTION == int.MaxValue-1)
+                if (IDENTITYSPECTION == int.MaxValue-1)
                 {
-                    this.IDENTITYSPECTION = 1;
+                    IDENTITYSPECTION = 1;
                 }
                 if (this._ID == -1)
                 {
-                    this._ID = this.IDENTITYSPECTION++;
+                    this._ID = IDENTITYSPECTION++;
                 }
                 return _ID;
             }
             set { this._ID = value; }
         }
         /// <summary>
-        /// This takes the current counter value and then increments it. For example, a line from
-        /// the parameterless constructor has counter 3 and gets ID 3.
+        /// This takes the current value of the shared counter and then increments it, so the line
+        /// gets an ID that no other line has.
         /// </summary>
         public void SetID()
         {
-            this._ID = this.IDENTITYSPECTION++;
+            this._ID = IDENTITYSPECTION++;
         }
         private int _ID=-1;
         public string ParentNumber { get; set; }

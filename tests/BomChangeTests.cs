@@ -28,5 +28,48 @@ namespace Jalnovik.EDS.ConvertToPackage.Tests
             Assert.Equal(new[] { "SPARE 5" }, DesignBom.Children(DesignBom.Child(root, "Other")));
             Assert.Equal(new[] { "PRODUCT->SPARE：不存在FM包号。" }, change.ErrorInfos);
         }
+
+        [Fact]
+        public void MakeBomChanges_KeepsPartsOfAnFmBelowTheFirstLevel()
+        {
+            DesignBom bom = new DesignBom();
+            BomJoinPartBase top = bom.Add(bom.Add(null, "PRODUCT", "1"), "TOP", "1");
+            BomJoinPartBase asm1 = bom.Add(top, "ASM1", "1", "FM1");
+            bom.Add(asm1, "BOLT", "10");
+            bom.Add(asm1, "NUT", "3");
+            bom.Add(bom.Add(top, "ASM2", "1", "FM2"), "PIN", "5");
+            BomChange change = bom.Change();
+
+            change.MakeBomChanges();
+            BomJoinPartBase root = change.ToBomEntities(false, null);
+
+            BomJoinPartBase fm1 = DesignBom.Child(root, "FM1");
+            Assert.Equal(new[] { "BOLT 10", "NUT 3" }, DesignBom.Children(DesignBom.Child(fm1, "ASM1")));
+            Assert.Equal(new[] { "PIN 5" }, DesignBom.Children(DesignBom.Child(DesignBom.Child(root, "FM2"), "ASM2")));
+            Assert.Empty(change.VerifyQuantityResult);
+        }
+
+        [Fact]
+        public void ToBaseEntities_ListsEachPartOnceLinkedToItsParent()
+        {
+            DesignBom bom = new DesignBom();
+            BomJoinPartBase product = bom.Add(null, "PRODUCT", "1");
+            BomJoinPartBase asm1 = bom.Add(product, "ASM1", "1", "FM1");
+            bom.Add(asm1, "BOLT", "10");
+            bom.Add(asm1, "NUT", "3");
+            bom.Add(bom.Add(product, "ASM2", "1", "FM2"), "PIN", "5");
+            BomChange change = bom.Change();
+            change.MakeBomChanges();
+
+            var entities = change.ToBaseEntities();
+
+            Assert.Equal(new[] { "ASM1", "ASM2", "BOLT", "FM1", "FM2", "NUT", "PIN", "PRODUCT" }, entities.Select(p => p.F3000).OrderBy(p => p));
+            foreach (BomJoinPartBase part in entities.Skip(1))
+            {
+                BomJoinPartBase parent = entities.Single(p => p.ChildParts.Contains(part));
+                Assert.Equal(parent.ChildRootGuid, part.BomRootGuid);
+                Assert.Equal(parent.F3000, part.ParentNumber);
+            }
+        }
     }
 }
