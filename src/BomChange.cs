@@ -255,6 +255,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             this._rootGuid = rootGuid;
             this._baseBoms = baseBoms;
             this.DTXH = dtxh;
+            this.GetPackageDrawingNumber = getDrawingNumber == null ? null : new GetDrawingNo(getDrawingNumber);
             _PETStandardRun = petStandardRun;
             this.Message += x => { };
         }
@@ -271,6 +272,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             this._rootGuid = rootGuid;
             this._baseBoms = baseBoms;
             this.DTXH = dtxh;
+            this.GetPackageDrawingNumber = getDrawingNumber == null ? null : new GetDrawingNo(getDrawingNumber);
             _PETStandardRun = petStandardRun;
             // Here the caller's handler is the only subscriber, with no no-op handler added first.
             this.Message += message;

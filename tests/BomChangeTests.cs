@@ -71,5 +71,39 @@ namespace Jalnovik.EDS.ConvertToPackage.Tests
                 Assert.Equal(parent.F3000, part.ParentNumber);
             }
         }
+
+        [Fact]
+        public void MakeBomChanges_PutsPackagePartsAboveTheirParts()
+        {
+            DesignBom bom = new DesignBom();
+            BomJoinPartBase product = bom.Add(null, "PRODUCT", "1");
+            bom.Add(product, "NUT", "3", "FM1", "A1");
+            bom.Add(product, "BOLT", "10", "FM1").F3008 = "E1";
+            bom.Add(product, "WASHER", "4", "FM1", "AP");
+            BomJoinPartBase purchased = bom.Add(null, "AP", "1");
+            purchased.DrawingTypeCode = (int)DrawingTypeCode.A;
+            bom.Add(purchased, "SEAL", "2");
+            BomChange change = new BomChange(bom.RootGuid, bom.Rows, "PRODUCT", x => x == "A1" ? "DWG-A1" : "", null, false)
+            {
+                BomGuidCreateProp = "F3000,Qty",
+                PartGuidCreateProp = "F3000"
+            };
+
+            change.MakeBomChanges();
+            BomJoinPartBase fm = DesignBom.Child(change.ToBomEntities(false, null), "FM1");
+
+            Assert.Equal(new[] { "A1 1", "AP 1", "E1 1" }, DesignBom.Children(fm));
+            BomJoinPartBase a1 = DesignBom.Child(fm, "A1");
+            Assert.Equal((int)DrawingTypeCode.A, a1.DrawingTypeCode);
+            Assert.Equal("DWG-A1", a1.F3001);
+            Assert.Equal(new[] { "NUT 3" }, DesignBom.Children(a1));
+            BomJoinPartBase e1 = DesignBom.Child(fm, "E1");
+            Assert.Equal((int)DrawingTypeCode.E, e1.DrawingTypeCode);
+            Assert.Equal("E1", e1.F3001);
+            Assert.Equal(0, e1.F3012);
+            Assert.Contains(PartUnStandardType.DLLFILE_AND_PART_NOFOUND, e1.EdsTypeChanges);
+            Assert.Equal(new[] { "SEAL 2", "WASHER 4" }, DesignBom.Children(DesignBom.Child(fm, "AP")).OrderBy(p => p));
+            Assert.Empty(change.VerifyQuantityResult);
+        }
     }
 }
