@@ -25,8 +25,9 @@ namespace Jalnovik.EDS.ConvertToPackage
             _allFm.Add("Other");
             _packageIDs.Add("Other", this.otherFM);
 
-            // After MakeDataBoms, the builder holds the design BOM text that is logged here.
-            _dataBoms = MakeDataBoms(new EdsBom(), _rootGuid.Value, false, 1, 0);
+            // After MakeDataBoms, the builder holds the design BOM text that is logged here. A
+            // root with no rows gives no paths.
+            _dataBoms = MakeDataBoms(new EdsBom(), _rootGuid.Value, false, 1, 0) ?? new List<EdsBom>();
 
             _designBomData = _stringBuilder.ToString();
             
@@ -108,7 +109,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                     // WSTOE
                     List<BomJoinPartBase> Cs = _baseBoms.Where(o =>
                         o.F3120 == dataBom.BomPaths[0].F3000 ||
-                        o.F3008 == dataBom.BomPaths[0].F2125).ToList();
+                        o.F3120 == dataBom.BomPaths[0].F2125).ToList();
                     if (Cs.Count > 0)
                     {
                         dataBom.IsDelete = true;

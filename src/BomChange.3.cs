@@ -134,12 +134,12 @@ namespace Jalnovik.EDS.ConvertToPackage
                 return rootBom;
             }
             int index = 0;
-            int totalBomPathCount = _dataBoms.Count;
+            int totalBomPathCount = _dataBoms.Count(p => p.BomPaths.Count > 0);
             int lineCount = 0;
             List<KeyValuePair<int, BomJoinPartBase>> panPart = new List<KeyValuePair<int, BomJoinPartBase>>();
             // The tree is built breadth first. Pass n attaches the node at depth n of every path
             // under its parent from pass n-1. The loop ends once every path has reached its last
-            // node, so each path must have at least one node or lineCount never reaches the total.
+            // node; a path with no node is left out of the total, as it never adds to lineCount.
             while (true)
             {
                 if (index == 0)
@@ -512,17 +512,16 @@ namespace Jalnovik.EDS.ConvertToPackage
                 }
                 // Each contract gets its own folder under Temp. Because the name includes a
                 // timestamp to the second, two writes of the same type within one second go to the
-                // same file.
+                // same file, the second after the first.
                 string logPath = AppDomain.CurrentDomain.BaseDirectory + "Temp\\" + ContractNo + "\\";
                 string fileName = logType + "_" + this._contractGuid + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt";
                 if (!Directory.Exists(logPath))
                 {
                     Directory.CreateDirectory(logPath);
                 }
-                // OpenOrCreate does not truncate an existing file, so a shorter log written over a
-                // longer one leaves the old tail in place. Any failure is swallowed, so logging
-                // never stops the conversion.
-                FileStream fs = new FileStream(logPath + fileName, FileMode.OpenOrCreate);
+                // Append keeps what an earlier write put in the same file. Any failure is
+                // swallowed, so logging never stops the conversion.
+                FileStream fs = new FileStream(logPath + fileName, FileMode.Append);
                 byte[] bBuffer = Encoding.Default.GetBytes(log);	  //数组
                 fs.Write(bBuffer, 0, bBuffer.Length);
                 fs.Flush();

@@ -26,12 +26,12 @@ namespace Jalnovik.EDS.ConvertToPackage
                 return new List<BomJoinPartBase>();
             }
             var i = 0;
-            int count = _dataBoms.Count;
+            int count = _dataBoms.Count(p => p.BomPaths.Count > 0);
             var temp = 0;
             List<KeyValuePair<int, BomJoinPartBase>> entities = new List<KeyValuePair<int, BomJoinPartBase>>();
             // Each pass i attaches the parts at depth i of every path. The loop has no bound of
             // its own and ends only once every path has reached its last level (temp == count). A
-            // path with no entries never counts toward temp.
+            // path with no entries is left out of count, as it never counts toward temp.
             for (i = 0; ; i++)
             {
                 // Pass 0 creates the root under DTXH and hangs every first-level path entry on it.
@@ -468,11 +468,10 @@ namespace Jalnovik.EDS.ConvertToPackage
                                 item.BomPaths[1].ParentNumber = partNo;
                                 newPart.ChildParts.Add(item.BomPaths[1]);
                             }
-                            // The condition reads only sourceBoms[0] but runs once per matching
-                            // path. The ContainsKey test is on F2125 while the Add uses partNo, so
-                            // this line can throw a duplicate-key exception when it runs again.
-                            if (!String.IsNullOrEmpty(sourceBoms[0].BomPaths[1].F2125) && !_mfgAndEnterMapping.ContainsKey(sourceBoms[0].BomPaths[1].F2125)
-                                && sourceBoms[0].BomPaths[1].F2125 != sourceBoms[0].BomPaths[1].F3000)
+                            // The condition reads this path's second entry, and the ContainsKey
+                            // test is on the same key as the Add, so a later path adds nothing.
+                            if (!String.IsNullOrEmpty(item.BomPaths[1].F2125) && !_mfgAndEnterMapping.ContainsKey(partNo)
+                                && item.BomPaths[1].F2125 != item.BomPaths[1].F3000)
                             {
                                 _mfgAndEnterMapping.Add(partNo, partNo);
                             }

@@ -46,9 +46,9 @@ public partial class BomChange
 					dictionary.Add(1, list3);
 				}
 				// Level is raised before logging, so the top call logs at level 1, and the dash
-				// prefix of each line shows the depth.
+				// prefix of each line shows the depth. A root with no rows logs no head line.
 				level++;
-				if (level == 1)
+				if (level == 1 && enumerable.Any())
 				{
 					this._stringBuilder.Append(string.Concat(new object[]
 					{
@@ -650,7 +650,7 @@ public partial class BomChange
 				}
 				for (int i = 0; i < a.Count; i++)
 				{
-					if (string.CompareOrdinal(b.F3000, a[i].F3000) > 0)
+					if (string.CompareOrdinal(b.F3000, a[i].F3000) < 0)
 					{
 						return i;
 					}
@@ -711,14 +711,14 @@ public partial class BomChange
 				stringBuilder.Append("件号：");
 				stringBuilder.Append(current.Key);
 				stringBuilder.Append("在制造Bom中不存在。\r\n");
-				this.VerifyQuantityResult.Add(current.Key, new KeyValuePair<double, double>(this._sourceBoms[current.Key], current.Value));
+				this.VerifyQuantityResult.Add(current.Key, new KeyValuePair<double, double>(current.Value, 0));
 				ErrorBom item = new ErrorBom
 				{
 					PartNo = current.Key,
 					ErrorType = ErrorType.Part_NotExistMBom,
 					ErrorQuantityList = new Dictionary<string, KeyValuePair<double, double>>()
 				};
-				item.ErrorQuantityList.Add(current.Key, new KeyValuePair<double, double>(this._sourceBoms[current.Key], current.Value));
+				item.ErrorQuantityList.Add(current.Key, new KeyValuePair<double, double>(current.Value, 0));
 				this.ConvertErrors.Add(item);
 			}
 			foreach (KeyValuePair<string, double> current2 in this._transformedBoms.Where((KeyValuePair<string, double> p) => !this._sourceBoms.ContainsKey(p.Key)))
@@ -726,14 +726,14 @@ public partial class BomChange
 				stringBuilder.Append("件号：");
 				stringBuilder.Append(current2.Key);
 				stringBuilder.Append("在设计Bom中不存在。\r\n");
-				this.VerifyQuantityResult.Add(current2.Key, new KeyValuePair<double, double>(this._transformedBoms[current2.Key], current2.Value));
+				this.VerifyQuantityResult.Add(current2.Key, new KeyValuePair<double, double>(0, current2.Value));
 				ErrorBom item = new ErrorBom
 				{
 					PartNo = current2.Key,
 					ErrorType = ErrorType.Part_NotExistDesignBom,
 					ErrorQuantityList = new Dictionary<string, KeyValuePair<double, double>>()
 				};
-				item.ErrorQuantityList.Add(current2.Key, new KeyValuePair<double, double>(this._transformedBoms[current2.Key], current2.Value));
+				item.ErrorQuantityList.Add(current2.Key, new KeyValuePair<double, double>(0, current2.Value));
 				this.ConvertErrors.Add(item);
 			}
 			foreach (KeyValuePair<string, double> current3 in this._transformedBoms)

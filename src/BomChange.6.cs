@@ -287,11 +287,19 @@ namespace Jalnovik.EDS.ConvertToPackage
                             for (var i = mainPartIndex - allCurrentDrawingInfo.Count; i < mainPartInfo.Count; ++i)
                             {
                                 part = new BomJoinPartBase(mainPartInfo[i], true);
-                                // A part's quantity is capped at the remaining allQty, so the
-                                // overflow box never holds more than the leftover total.
+                                // A part's quantity is capped at the remaining allQty.
                                 if (BusinessCommon.GetQty(mainPartInfo[i].Qty) > allQty)
                                 {
                                     part.Qty = allQty.ToString();
+                                }
+
+                                // The part the split stopped at goes in without what the boxes
+                                // already took of it (qtySum).
+                                if (Math.Abs(qtySum) > 1E-06)
+                                {
+                                    var key = cons.FirstOrDefault(p => p.Key.BomID == mainPartInfo[i].BomID && p.Key.F3000 == mainPartInfo[i].F3000 && p.Key.Qty == mainPartInfo[i].Qty).Key;
+                                    part.Qty = (cons[key] - qtySum).ToString(CommonMethod.QTYFORMAT);
+                                    qtySum = 0.0;
                                 }
 
                                 // Skips any part already placed in an overflow box with this
@@ -324,6 +332,13 @@ namespace Jalnovik.EDS.ConvertToPackage
                                 if (BusinessCommon.GetQty(allCurrentDrawingInfo[i].Qty) > allQty)
                                 {
                                     part.Qty = allQty.ToString();
+                                }
+
+                                if (Math.Abs(qtySum) > 1E-06)
+                                {
+                                    var key = cons.FirstOrDefault(p => p.Key.BomID == allCurrentDrawingInfo[i].BomID && p.Key.F3000 == allCurrentDrawingInfo[i].F3000 && p.Key.Qty == allCurrentDrawingInfo[i].Qty).Key;
+                                    part.Qty = (cons[key] - qtySum).ToString(CommonMethod.QTYFORMAT);
+                                    qtySum = 0.0;
                                 }
 
                                 if (this._pbodsChildsRemain.FirstOrDefault(p => p.PBODSNo == par.PBODSNo && p.FMPart.F3000 == fm.F3000 && p.Parts.FirstOrDefault(o => o.PartID == part.PartID && o.BomID == part.BomID && part.F3000 == o.F3000) != null) != null)

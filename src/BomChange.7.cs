@@ -354,23 +354,23 @@ namespace Jalnovik.EDS.ConvertToPackage
             {
                 int sortingLength = 0;
                 // With a numeric sortContent, only the last N characters are used as the sort key,
-                // e.g. F2000 "AB1234" with "3" gives "234". Substring throws when N exceeds the
-                // value's length or is negative.
-                bomJoinPartBase.PackingSortRule = int.TryParse(sortContent, out sortingLength) ? bomJoinPartBase.F2000.Substring(bomJoinPartBase.F2000.Length - sortingLength) : bomJoinPartBase.F2000;
+                // e.g. F2000 "AB1234" with "3" gives "234". A value no longer than N is used whole;
+                // a negative N throws.
+                bomJoinPartBase.PackingSortRule = int.TryParse(sortContent, out sortingLength) ? bomJoinPartBase.F2000.Substring(Math.Max(0, bomJoinPartBase.F2000.Length - sortingLength)) : bomJoinPartBase.F2000;
                 return;
             }
             object value = objInfo.GetValue(bomJoinPartBase, null); //取得此对象的属性值
             if (value == null)
             {
                 int sortingLength = 0;
-                bomJoinPartBase.PackingSortRule = int.TryParse(sortContent, out sortingLength) ? bomJoinPartBase.F2000.Substring(bomJoinPartBase.F2000.Length - sortingLength) : bomJoinPartBase.F2000;
+                bomJoinPartBase.PackingSortRule = int.TryParse(sortContent, out sortingLength) ? bomJoinPartBase.F2000.Substring(Math.Max(0, bomJoinPartBase.F2000.Length - sortingLength)) : bomJoinPartBase.F2000;
                 return;
             }
             string propertyValue = value.ToString();
             int taggingLength = 0;
             // The same trailing-N rule applies to the reflected property value, e.g. "XY-0042"
             // with "2" gives "42".
-            bomJoinPartBase.PackingSortRule = int.TryParse(sortContent, out taggingLength) ? propertyValue.Substring(propertyValue.Length - taggingLength) : propertyValue;
+            bomJoinPartBase.PackingSortRule = int.TryParse(sortContent, out taggingLength) ? propertyValue.Substring(Math.Max(0, propertyValue.Length - taggingLength)) : propertyValue;
         }
 
         /// <summary>

@@ -43,8 +43,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                     // source part.
                     BomJoinPartBase clonePart = SetChildPart(pbodsPart, list[index]);
 
-                    // The match is on BomID, F3000 and the Qty text, so a list entry whose Qty
-                    // string was rewritten earlier no longer finds its key.
+                    // The match is on BomID, F3000 and the Qty text.
                     BomJoinPartBase temp = dicQty.Keys.FirstOrDefault(p => p.BomID == list[indexTemp].BomID && p.F3000 == list[indexTemp].F3000
                         && p.Qty == list[indexTemp].Qty);
 
@@ -149,11 +148,9 @@ namespace Jalnovik.EDS.ConvertToPackage
             if (realQTY > currentQTY)
             {
                 // Demand is larger than the boxes can hold, so this package takes currentQTY and
-                // the rest is written back into list1's Qty.
+                // countSetted keeps what is placed. The row's Qty stays, as it is part of the
+                // lookup key that rows of the same BOM line share.
                 SetChildPart(pbodsPart, list1[cIndex]).Qty = (currentQTY).ToString(CommonMethod.QTYFORMAT);
-                // Because Qty is part of the lookup key, rewriting it here changes which dicQty
-                // entry later matches this row.
-                list1[cIndex].Qty = (realQTY - currentQTY).ToString(CommonMethod.QTYFORMAT);
                 countSetted += currentQTY;
                 // Returning 0 ends the caller's loop for this package.
                 currentQty = 0;
@@ -249,7 +246,6 @@ namespace Jalnovik.EDS.ConvertToPackage
             if (realQTY > currentQTY)
             {
                 SetChildPart(pbodsPart, list1[cIndex]).Qty = (currentQTY).ToString(CommonMethod.QTYFORMAT);
-                list1[cIndex].Qty = (realQTY - currentQTY).ToString(CommonMethod.QTYFORMAT);
                 countSetted += currentQTY;
                 currentQty = 0;
             }
@@ -351,8 +347,8 @@ namespace Jalnovik.EDS.ConvertToPackage
                 //否则一直循环转换
                 else
                 {
-                    // allNotSame starts false and is only set inside its own branch, so that
-                    // branch is never entered and the same clone is overwritten each pass.
+                    // The first pass fills the clone made above; each later pass adds a clone of
+                    // its own row with that row's quantity.
                     bool allNotSame = false;
                     for (; cIndex < list1.Count - 1; cIndex++)
                     {
@@ -363,10 +359,11 @@ namespace Jalnovik.EDS.ConvertToPackage
                         }
                         if (allNotSame)
                         {
-                            clonePart = new BomJoinPartBase(list[index], true);
+                            clonePart = new BomJoinPartBase(list1[cIndex], true);
                             pbodsPart.ChildParts.Add(clonePart);
-                            allNotSame = true;
+                            realQTY = (double)dicQty[list1[cIndex].F3000];
                         }
+                        allNotSame = true;
                         //所需库存件的数量等于实际差额
                         clonePart.Qty = (realQTY).ToString(CommonMethod.QTYFORMAT);
                         //当前需求数量减去差异件数量
@@ -394,7 +391,8 @@ namespace Jalnovik.EDS.ConvertToPackage
         /// <param name="level"></param>
         public void MakeTestData(StreamReader sr, BomJoinPartBase parent, int level)
         {
-            // With a null reader, a fixed local file is opened.
+            // With a null reader, a fixed local file is opened, and closed at the end.
+            bool openedHere = sr == null;
             if (sr == null)
             {
                 sr = new StreamReader(@"E:\分箱测试数据\分箱数据.txt");
@@ -432,6 +430,10 @@ namespace Jalnovik.EDS.ConvertToPackage
                     level++;
                 }
             }
+            if (openedHere)
+            {
+                sr.Close();
+            }
         }
 
         /// <summary>
@@ -440,7 +442,7 @@ namespace Jalnovik.EDS.ConvertToPackage
         /// <returns></returns>
         public List<FMPackageSplit> MakePackageTestData()
         {
-            StreamReader sr = new StreamReader(@"E:\分箱测试数据\分箱规则.txt");
+            using StreamReader sr = new StreamReader(@"E:\分箱测试数据\分箱规则.txt");
             List<FMPackageSplit> result = new List<FMPackageSplit>();
             // AutoID numbers the non-empty lines from 1 in file order.
             int i = 1;

@@ -237,7 +237,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             if (string.IsNullOrEmpty(text))
                 throw new ArgumentNullException("text");
 
-            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
+            using MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             // An MD5 digest is 16 bytes, the size a Guid needs, so the same text always gives the
             // same Guid.
             return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(text)));

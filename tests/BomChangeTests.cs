@@ -31,6 +31,12 @@ namespace Jalnovik.EDS.ConvertToPackage.Tests
             Assert.Equal(new[] { "SCREW 4" }, DesignBom.Children(DesignBom.Child(fm, "ASM")));
             Assert.Equal(new[] { "SPARE 5" }, DesignBom.Children(DesignBom.Child(root, "Other")));
             Assert.Equal(new[] { "PRODUCT->SPARE：不存在FM包号。" }, change.ErrorInfos);
+
+            DesignBom elsewhere = new DesignBom();
+            elsewhere.Add(null, "BOLT", "1").BomRootGuid = Guid.NewGuid();
+            BomChange empty = elsewhere.Change();
+            empty.MakeBomChanges();
+            Assert.Empty(empty.ToBomEntities(false, null).ChildParts);
         }
 
         [Fact]
@@ -111,6 +117,34 @@ namespace Jalnovik.EDS.ConvertToPackage.Tests
         }
 
         [Fact]
+        public void MakeBomChanges_BuildsPurchasedPackagesFromAllTheirDesignRows()
+        {
+            DesignBom bom = new DesignBom();
+            BomJoinPartBase ws = bom.Add(null, "WSP", "1");
+            ws.DrawingTypeCode = (int)DrawingTypeCode.WS;
+            ws.F2125 = "WS1";
+            bom.Add(ws, "PIN", "2");
+            BomJoinPartBase entry = bom.Add(null, "APE", "1");
+            entry.DrawingTypeCode = (int)DrawingTypeCode.A;
+            entry.F2125 = "AP";
+            BomJoinPartBase ap = bom.Add(null, "AP", "1");
+            ap.DrawingTypeCode = (int)DrawingTypeCode.A;
+            bom.Add(ap, "SEAL", "2").F2125 = "S-2";
+            bom.Add(ap, "RING", "3").F2125 = "R-3";
+            bom.Add(null, "CLIP", "4", "FM1").F3120 = "WS1";
+            bom.Add(null, "WASHER", "5", "FM1", "AP");
+            BomChange change = bom.Change();
+
+            change.MakeBomChanges();
+            BomJoinPartBase fm = DesignBom.Child(change.ToBomEntities(false, null), "FM1");
+
+            Assert.DoesNotContain(change.ConvertErrors, p => p.ErrorType == ErrorType.FM_HASNONE);
+            Assert.Equal(new[] { "AP 1", "WS1 1" }, DesignBom.Children(fm).OrderBy(p => p));
+            Assert.Equal(new[] { "RING 3", "SEAL 2", "WASHER 5" }, DesignBom.Children(DesignBom.Child(fm, "AP")).OrderBy(p => p));
+            Assert.Equal(new[] { "CLIP 4", "PIN 2" }, DesignBom.Children(DesignBom.Child(fm, "WS1")).OrderBy(p => p));
+        }
+
+        [Fact]
         public void MakeBomChanges_WithPartPackingKeepsTheFirstItemUnderItsFm()
         {
             DesignBom bom = new DesignBom();
@@ -140,8 +174,8 @@ namespace Jalnovik.EDS.ConvertToPackage.Tests
             change.ToBomEntities(false, null);
 
             Assert.Equal(new KeyValuePair<double, double>(10, 5), change.VerifyQuantityResult["BOLT"]);
-            Assert.Equal(new KeyValuePair<double, double>(3, 3), change.VerifyQuantityResult["LOOSE"]);
-            Assert.Equal(new KeyValuePair<double, double>(1, 1), change.VerifyQuantityResult["Other"]);
+            Assert.Equal(new KeyValuePair<double, double>(3, 0), change.VerifyQuantityResult["LOOSE"]);
+            Assert.Equal(new KeyValuePair<double, double>(0, 1), change.VerifyQuantityResult["Other"]);
             Assert.Equal(ErrorType.Part_Quantity, change.ConvertErrors.Single(p => p.PartNo == "BOLT").ErrorType);
             Assert.Equal(ErrorType.Part_NotExistMBom, change.ConvertErrors.Single(p => p.PartNo == "LOOSE").ErrorType);
             Assert.Equal(ErrorType.Part_NotExistDesignBom, change.ConvertErrors.Single(p => p.PartNo == "Other").ErrorType);
@@ -174,11 +208,11 @@ namespace Jalnovik.EDS.ConvertToPackage.Tests
 
             try
             {
-                Assert.Equal(new[] { "PRODUCT->SPARE：不存在FM包号。", "LOOSE：不存在FM包号。", "件号：LOOSE在制造Bom中不存在，数量：3/3。" }, change.ErrorInfos);
+                Assert.Equal(new[] { "PRODUCT->SPARE：不存在FM包号。", "LOOSE：不存在FM包号。", "件号：LOOSE在制造Bom中不存在，数量：3/0。" }, change.ErrorInfos);
                 SetAppSetting("SpecItems", "32,x");
-                Assert.Equal(new[] { "件号：LOOSE在制造Bom中不存在，数量：3/3。", "其他箱中不存在子件，请核对转换结果。" }, change.ErrorInfos);
+                Assert.Equal(new[] { "件号：LOOSE在制造Bom中不存在，数量：3/0。", "其他箱中不存在子件，请核对转换结果。" }, change.ErrorInfos);
                 SetAppSetting("OtherError", "OTHER");
-                Assert.Equal(new[] { "件号：LOOSE在制造Bom中不存在，数量：3/3。", "OTHER" }, change.ErrorInfos);
+                Assert.Equal(new[] { "件号：LOOSE在制造Bom中不存在，数量：3/0。", "OTHER" }, change.ErrorInfos);
             }
             finally
             {

@@ -100,6 +100,18 @@ namespace Jalnovik.EDS.ConvertToPackage.Tests
             Assert.All(keys, key => Assert.False(string.IsNullOrEmpty(LanguageHelper_ConvertToPackage.GetString(key)), key));
             Assert.Equal("件号：", LanguageHelper_ConvertToPackage.GetStringFromLanguage("PartNo", "en-US"));
             Assert.Equal("zh-CN", LanguageHelper_ConvertToPackage.CurrentConfigLanguage);
+            Assert.True(LanguageHelper_ConvertToPackage.IsSupportConfigLanguage);
+            try
+            {
+                LanguageHelper_ConvertToPackage.ConfigLanguage = "en-US";
+                Assert.False(LanguageHelper_ConvertToPackage.IsSupportConfigLanguage);
+                LanguageHelper_ConvertToPackage.ConfigLanguage = string.Empty;
+                Assert.Equal("件号：", LanguageHelper_ConvertToPackage.GetString("PartNo"));
+            }
+            finally
+            {
+                LanguageHelper_ConvertToPackage.ConfigLanguage = null;
+            }
         }
 
         [Fact]

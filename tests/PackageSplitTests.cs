@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Jalnovik.EDS.ConvertToPackage.Tests
@@ -28,13 +29,40 @@ namespace Jalnovik.EDS.ConvertToPackage.Tests
             Assert.Equal(new[] { "BOLT 4" }, DesignBom.Children(DesignBom.Child(fm, "B2")));
             Assert.Equal(new[] { "BOLT 2" }, DesignBom.Children(DesignBom.Child(fm, "OVER")));
             Assert.Empty(change.VerifyQuantityResult);
+
+            bom = new DesignBom();
+            product = bom.Add(null, "PRODUCT", "1");
+            bom.Add(product, "BOLT", "6", "FM1");
+            bom.Add(product, "NUT", "6", "FM1");
+            bom.Add(product, "OVER", "1", "FM1").DrawingTypeCode = (int)DrawingTypeCode.PBODS;
+            change = bom.Change();
+            change.MakeBomChanges();
+            rule = new FMPackageSplit { DrawingNo = "FM1", ChildPartNo = "BOLT,NUT", PackBox = "B1", Volumescale = "4", ToPackNo = "OVER", ToCount = "1" };
+
+            fm = DesignBom.Child(change.ToBomEntities(true, new List<FMPackageSplit> { rule }), "FM1");
+
+            Assert.Equal(new[] { "BOLT 4" }, DesignBom.Children(DesignBom.Child(fm, "B1")));
+            Assert.Equal(new[] { "BOLT 2", "NUT 6" }, DesignBom.Children(DesignBom.Child(fm, "OVER")));
+            Assert.Empty(change.VerifyQuantityResult);
         }
 
         private static string[] Split(params FMPackageSplit[] rules)
         {
+            return Split(new[] { "BOLT 10", "NUT 12" }, rules);
+        }
+
+        /// <summary>
+        /// Splits an FM whose children are given as "F3000 Qty"; rows of one part share a BomID.
+        /// </summary>
+        private static string[] Split(string[] children, params FMPackageSplit[] rules)
+        {
             BomJoinPartBase fm = new BomJoinPartBase { F3000 = "FM1", ChildRootGuid = Guid.NewGuid() };
-            fm.ChildParts.Add(new BomJoinPartBase { F3000 = "BOLT", F3001 = "D-BOLT", Qty = "10", BomID = Guid.NewGuid() });
-            fm.ChildParts.Add(new BomJoinPartBase { F3000 = "NUT", F3001 = "D-NUT", Qty = "12", BomID = Guid.NewGuid() });
+            Dictionary<string, Guid> bomIds = new Dictionary<string, Guid>();
+            foreach (string[] child in children.Select(p => p.Split(' ')))
+            {
+                bomIds.TryAdd(child[0], Guid.NewGuid());
+                fm.ChildParts.Add(new BomJoinPartBase { F3000 = child[0], F3001 = "D-" + child[0], Qty = child[1], BomID = bomIds[child[0]] });
+            }
             BomJoinPartBase result = new BomChange(Guid.NewGuid(), new List<BomJoinPartBase>(), "P").MakePackageSplit(rules, fm, new List<EdsDbPropertyOrg>());
             return result.ChildParts.Select(p => p.F3000 + " " + Math.Round(double.Parse(p.Qty), 3)
                 + string.Concat(p.ChildParts.Select(c => "(" + c.F3000 + " " + Math.Round(double.Parse(c.Qty), 3) + ")"))).ToArray();
@@ -63,6 +91,23 @@ namespace Jalnovik.EDS.ConvertToPackage.Tests
             FMPackageSplit nuts = new FMPackageSplit { ChildPartNo = "NUT", MainPart = "BOLT", Volumescale = "5" };
 
             Assert.Equal(new[] { "B1 1(BOLT 7)", "B2 1(BOLT 3)(NUT 12)" }, Split(nuts, bolts));
+        }
+
+        [Fact]
+        public void MakePackageSplit_PlacesEachRowOfAMainPartThatSharesItsBomLine()
+        {
+            FMPackageSplit bolts = new FMPackageSplit { ChildPartNo = "BOLT", PackBox = "B1,B2,B3,B4,B5,B6,B7,B8", Volumescale = "4" };
+            FMPackageSplit nuts = new FMPackageSplit { ChildPartNo = "NUT", MainPart = "BOLT", Volumescale = "1" };
+            Task<string[]> split = Task.Run(() => Split(new[] { "BOLT 8", "NUT 12", "NUT 12" }, nuts, bolts));
+
+            Assert.True(split.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(new[] { "B1 1(BOLT 4)", "B2 1(BOLT 4)", "B3 1(NUT 4)", "B4 1(NUT 4)", "B5 1(NUT 4)", "B6 1(NUT 4)", "B7 1(NUT 4)", "B8 1(NUT 4)" }, split.Result);
+        }
+
+        [Fact]
+        public void MakePackageSplit_SortsThePartsByTheTailOfTheOrderProperty()
+        {
+            Assert.Equal(new[] { "B1 1(NUT 12)(BOLT 10)" }, Split(new FMPackageSplit { ChildPartNo = "BOLT,NUT", PackBox = "B1", Volumescale = "ALL", OrderType = "F3000:5, DESC" }));
         }
 
         [Fact]

@@ -46,8 +46,8 @@ namespace Velririx.EDS.ExcelAddIn.LanguagePackage
             ResourceSet resourceSet = null;
             try
             {
+                SupportConfigLanguage = currentResourceManager.GetResourceSet(new CultureInfo(currentCultureInfo), true, false) != null;
                 resourceSet = currentResourceManager.GetResourceSet(new CultureInfo(currentCultureInfo), true, true);
-                SupportConfigLanguage = true;
             }
             catch
             {
@@ -120,7 +120,7 @@ namespace Velririx.EDS.ExcelAddIn.LanguagePackage
         {
             get
             {
-                if (_configLanguage == null)
+                if (string.IsNullOrEmpty(_configLanguage))
                 {
                     _configLanguage = "zh-CN";
                 }
@@ -151,10 +151,13 @@ namespace Velririx.EDS.ExcelAddIn.LanguagePackage
         /// <returns></returns>
         public static string GetString(string key)
         {
-            if (key != null)
-                return Instance.GetResourceByKey(key);
-            else
-                return null;
+            lock (syncObject)
+            {
+                if (key != null)
+                    return Instance.GetResourceByKey(key);
+                else
+                    return null;
+            }
         }
         /// <summary>
         /// 当前配置的语言是否被软件支持，因为软件不一定支持全球语言，是外部可以调用的方法，外部多语言控制，所以关键信息调用此处，比如产品名称之类
@@ -172,11 +175,19 @@ namespace Velririx.EDS.ExcelAddIn.LanguagePackage
         /// <returns></returns>
         public static string GetStringFromLanguage(string key, string language) 
         {
-            string tempLanguage = ConfigLanguage;
-            ConfigLanguage = language;
-            string returnString = GetString(key);
-            ConfigLanguage = tempLanguage;
-            return returnString;
+            lock (syncObject)
+            {
+                string tempLanguage = ConfigLanguage;
+                ConfigLanguage = language;
+                try
+                {
+                    return GetString(key);
+                }
+                finally
+                {
+                    ConfigLanguage = tempLanguage;
+                }
+            }
         }
     }
 }
