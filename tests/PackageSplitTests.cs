@@ -94,14 +94,14 @@ namespace Jalnovik.EDS.ConvertToPackage.Tests
         }
 
         [Fact]
-        public void MakePackageSplit_PlacesEachRowOfAMainPartThatSharesItsBomLine()
+        public async Task MakePackageSplit_PlacesEachRowOfAMainPartThatSharesItsBomLine()
         {
             FMPackageSplit bolts = new FMPackageSplit { ChildPartNo = "BOLT", PackBox = "B1,B2,B3,B4,B5,B6,B7,B8", Volumescale = "4" };
             FMPackageSplit nuts = new FMPackageSplit { ChildPartNo = "NUT", MainPart = "BOLT", Volumescale = "1" };
             Task<string[]> split = Task.Run(() => Split(new[] { "BOLT 8", "NUT 12", "NUT 12" }, nuts, bolts));
 
-            Assert.True(split.Wait(TimeSpan.FromSeconds(30)));
-            Assert.Equal(new[] { "B1 1(BOLT 4)", "B2 1(BOLT 4)", "B3 1(NUT 4)", "B4 1(NUT 4)", "B5 1(NUT 4)", "B6 1(NUT 4)", "B7 1(NUT 4)", "B8 1(NUT 4)" }, split.Result);
+            Assert.Same(split, await Task.WhenAny(split, Task.Delay(TimeSpan.FromSeconds(30))));
+            Assert.Equal(new[] { "B1 1(BOLT 4)", "B2 1(BOLT 4)", "B3 1(NUT 4)", "B4 1(NUT 4)", "B5 1(NUT 4)", "B6 1(NUT 4)", "B7 1(NUT 4)", "B8 1(NUT 4)" }, await split);
         }
 
         [Fact]
