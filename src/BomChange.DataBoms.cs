@@ -214,16 +214,16 @@ public partial class BomChange
 					// For drawing type 700 the first path entry is dropped unless it is itself
 					// type 700; the module number then becomes that entry's part number. This
 					// assumes the path holds a 700 entry at index 0 or 1.
-					if (current2.DrawingTypeCode == 700)
+					if (current2.DrawingTypeCode == (int)DrawingTypeCode.FM)
 					{
-						if (edsBom.BomPaths[0].DrawingTypeCode != 700)
+						if (edsBom.BomPaths[0].DrawingTypeCode != (int)DrawingTypeCode.FM)
 						{
 							edsBom.BomPaths.RemoveAt(0);
 						}
 						edsBom.CurrentFMNo = edsBom.BomPaths[0].F3000;
 						edsBom.IsFMAndPBODS = true;
 					}
-					else if (current2.DrawingTypeCode == 130 && !this._pbodsParts.Exists((BomJoinPartBase p) => p.PartGuid == current2.PartGuid))
+					else if (current2.DrawingTypeCode == (int)DrawingTypeCode.PBODS && !this._pbodsParts.Exists((BomJoinPartBase p) => p.PartGuid == current2.PartGuid))
 					{
 						this._pbodsParts.Add(temp);
 					}
@@ -440,7 +440,7 @@ public partial class BomChange
 				// split is asked for, or when one of its children carries a module number;
 				// otherwise it is removed and its quantities are taken back out of the source
 				// totals.
-				if (this._PETStandardRun || !needSplitPackage || bomJoinPartBase.DrawingTypeCode != 130 || (bomJoinPartBase.ChildParts.Count != 0 && bomJoinPartBase.ChildParts.Count((BomJoinPartBase p) => !BusinessCommon.IsEmpty(p.F3007)) != 0))
+				if (this._PETStandardRun || !needSplitPackage || bomJoinPartBase.DrawingTypeCode != (int)DrawingTypeCode.PBODS || (bomJoinPartBase.ChildParts.Count != 0 && bomJoinPartBase.ChildParts.Count((BomJoinPartBase p) => !BusinessCommon.IsEmpty(p.F3007)) != 0))
 				{
 					// Only leaves count toward the converted totals, to match how source totals
 					// are booked in MakeDataBoms.
@@ -460,12 +460,12 @@ public partial class BomChange
 					// equal.
 					if (new int[]
 					{
-						600,
-						610,
-						700,
-						601,
-						611,
-						130
+						(int)DrawingTypeCode.A,
+						(int)DrawingTypeCode.E,
+						(int)DrawingTypeCode.FM,
+						(int)DrawingTypeCode.WS,
+						(int)DrawingTypeCode.EC,
+						(int)DrawingTypeCode.PBODS
 					}.Contains(bomJoinPartBase.DrawingTypeCode) && this._sourceBoms.ContainsKey(bomJoinPartBase.F3000) && bomJoinPartBase.ChildParts.Count > 0)
 					{
 						this._sourceBoms[bomJoinPartBase.F3000] -= num3;

@@ -41,7 +41,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                 // Paths whose first item has drawing type code 611, 610, 601 or 600 first go
                 // through PackageProcessing, which can finish them. The paths are then matched
                 // against base BOM rows by F3000 or F2125.
-                if (dataBom.BomPaths.Count >= 1 && dataBom.BomPaths[0].DrawingTypeCode == 611)
+                if (dataBom.BomPaths.Count >= 1 && dataBom.BomPaths[0].DrawingTypeCode == (int)DrawingTypeCode.EC)
                 {
                     if(this.PackageProcessing(pathList, dataBom))
                         continue;
@@ -73,7 +73,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                         }
                     }
                 }
-                else if (dataBom.BomPaths.Count >= 1 && dataBom.BomPaths[0].DrawingTypeCode == 610)
+                else if (dataBom.BomPaths.Count >= 1 && dataBom.BomPaths[0].DrawingTypeCode == (int)DrawingTypeCode.E)
                 {
                     if (this.PackageProcessing(pathList, dataBom))
                         continue;
@@ -102,7 +102,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                         }
                     }
                 }
-                else if (dataBom.BomPaths.Count >= 1 && dataBom.BomPaths[0].DrawingTypeCode == 601)
+                else if (dataBom.BomPaths.Count >= 1 && dataBom.BomPaths[0].DrawingTypeCode == (int)DrawingTypeCode.WS)
                 {
                     if (this.PackageProcessing(pathList, dataBom))
                         continue;
@@ -130,7 +130,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                         }
                     }
                 }
-                else if (dataBom.BomPaths.Count >= 1 && dataBom.BomPaths[0].DrawingTypeCode == 600)
+                else if (dataBom.BomPaths.Count >= 1 && dataBom.BomPaths[0].DrawingTypeCode == (int)DrawingTypeCode.A)
                 {
                     if (this.PackageProcessing(pathList, dataBom)) continue;
                     // ATOWS
@@ -397,7 +397,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             {
                 // For packages with drawing type code 600 and no DIFFERENTMP change, F3101 is
                 // cleared on every original A part.
-                if (_packageIDs[fm].DrawingTypeCode == 600)
+                if (_packageIDs[fm].DrawingTypeCode == (int)DrawingTypeCode.A)
                 {
                     bool haveNot_MP = _packageIDs[fm].EdsTypeChanges.Count(p => p == PartUnStandardType.DIFFERENTMP) > 0;
                     if (!haveNot_MP)
@@ -487,10 +487,10 @@ namespace Jalnovik.EDS.ConvertToPackage
                         BomJoinPartBase fmPart = _packageIDs[dataBom.CurrentFMNo];
                         fmPart.IsOriginalPart = false;
                         if (_isPartPacking
-                            || dataBom.BomPaths[i].DrawingTypeCode == 600
-                            || dataBom.BomPaths[i].DrawingTypeCode == 610
-                            || dataBom.BomPaths[i].DrawingTypeCode == 601
-                            || dataBom.BomPaths[i].DrawingTypeCode == 611)
+                            || dataBom.BomPaths[i].DrawingTypeCode == (int)DrawingTypeCode.A
+                            || dataBom.BomPaths[i].DrawingTypeCode == (int)DrawingTypeCode.E
+                            || dataBom.BomPaths[i].DrawingTypeCode == (int)DrawingTypeCode.WS
+                            || dataBom.BomPaths[i].DrawingTypeCode == (int)DrawingTypeCode.EC)
                         {
                             // When the first path item keeps its own row (part packing, or drawing
                             // type code 600, 610, 601 or 611), a copy of the package part is
@@ -715,8 +715,8 @@ namespace Jalnovik.EDS.ConvertToPackage
             {
                 if (!BusinessCommon.IsEmpty(_dataBoms[i].LoopName) && _dataBoms[i].BomPaths.Count > 1)
                 {
-                    if (_dataBoms[i].BomPaths[1].DrawingTypeCode == 600 ||
-                    _dataBoms[i].BomPaths[1].DrawingTypeCode == 610)
+                    if (_dataBoms[i].BomPaths[1].DrawingTypeCode == (int)DrawingTypeCode.A ||
+                    _dataBoms[i].BomPaths[1].DrawingTypeCode == (int)DrawingTypeCode.E)
                     {
                         // Loop paths whose child has drawing type code 600 or 610 and matches an
                         // earlier one by part number and IsSamePart are replaced by a copy of that

@@ -492,7 +492,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                     pbodsPart.F3100 = null;
                     pbodsPart.OrderId = 0;
                     pbodsPart.Qty = "1";
-                    pbodsPart.DrawingTypeCode = 130;
+                    pbodsPart.DrawingTypeCode = (int)DrawingTypeCode.PBODS;
                     pbodsPart.IsAdded = true;
                     pbodsPart.FinalPartNo = partNo;
                     pbodsPart.BomRootID = Guid.Empty;

@@ -163,7 +163,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                         rootBom.F3012 = 1;
                         rootBom.FinalPartNo = DTXH;
                         rootBom.ChildRootGuid = Guid.NewGuid();
-                        rootBom.DrawingTypeCode = 100; //部件
+                        rootBom.DrawingTypeCode = (int)DrawingTypeCode.PMS; //部件
                     }
                     panPart.Add(new KeyValuePair<int, BomJoinPartBase>(rootBom.ID, rootBom));
                     foreach (var item in _dataBoms)
@@ -314,7 +314,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                                 // After a split, the original node's type 130 children carry over
                                 // to the new node unless one with the same part number is already
                                 // there.
-                                if (rBom.DrawingTypeCode == 130 && !newFM.ChildParts.Exists(p => p.F3000 == rBom.F3000))
+                                if (rBom.DrawingTypeCode == (int)DrawingTypeCode.PBODS && !newFM.ChildParts.Exists(p => p.F3000 == rBom.F3000))
                                 {
                                     newFM.ChildParts.Add(rBom);
                                 }
@@ -357,7 +357,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                         // After a split, a top-level node that still has any child not of type 130
                         // is reported as a conversion error. The tree is kept as it is, so the
                         // result can be checked from the written files.
-                        if (fmRecalculate.ChildParts.Exists(p => p.DrawingTypeCode != 130))
+                        if (fmRecalculate.ChildParts.Exists(p => p.DrawingTypeCode != (int)DrawingTypeCode.PBODS))
                         {
                             //若不为新订货号，且下层件不为130
                             //报异常，说明包分解结果已经出现问题，仅仅生成文件，不报异常由用户核实文件并调整BOM层级
@@ -401,7 +401,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             level++;
             foreach (var childPart in bomJoinPartBase.ChildParts)
             {
-                if (childPart.DrawingTypeCode == 700)//组件
+                if (childPart.DrawingTypeCode == (int)DrawingTypeCode.FM)//组件
                 {
                     //指定区块类型&指定件类型的件的包装数量的分别合计
                     var allPackageInLoop = childPart.ChildParts.Where(p => !string.IsNullOrEmpty(p.LoopName) && !_drawingTypeCode.Contains(p.DrawingTypeCode) &&

@@ -174,7 +174,7 @@ namespace Jalnovik.EDS.ConvertToPackage
         /// <summary>
         /// Drawing type codes checked when deciding package drawing handling.
         /// </summary>
-        private List<Int32> _drawingTypeCode = new List<int>() { 600, 610, 611, 601 };
+        private List<Int32> _drawingTypeCode = new List<int>() { (int)DrawingTypeCode.A, (int)DrawingTypeCode.E, (int)DrawingTypeCode.EC, (int)DrawingTypeCode.WS };
         private StringBuilder _stringBuilder = new StringBuilder();
         /// <summary>
         /// 替代件使用记录 

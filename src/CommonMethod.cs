@@ -213,7 +213,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             }
             // For these drawing type codes, any bracketed suffix is removed so values that differ
             // only in it give the same identifier.
-            if (partObj.DrawingTypeCode == 600 || partObj.DrawingTypeCode == 601 || partObj.DrawingTypeCode == 610 || partObj.DrawingTypeCode == 611)
+            if (partObj.DrawingTypeCode == (int)DrawingTypeCode.A || partObj.DrawingTypeCode == (int)DrawingTypeCode.WS || partObj.DrawingTypeCode == (int)DrawingTypeCode.E || partObj.DrawingTypeCode == (int)DrawingTypeCode.EC)
             {
                 if (!string.IsNullOrEmpty("" + temp))
                 {
