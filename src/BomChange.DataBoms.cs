@@ -526,8 +526,7 @@ public partial class BomChange
 		private bool IsSamePart(BomJoinPartBase source, BomJoinPartBase target)
 		{
 			List<string> property = this.GetProperty();
-			bool flag = false;
-			return BomChange.Recursion(source, target, property, flag);
+			return BomChange.Recursion(source, target, property, false);
 		}
 		/// <summary>
 		/// Two nodes match only when each child is found in the other by PartGuid with equal
@@ -774,8 +773,7 @@ public partial class BomChange
 		}
 		public bool ConvertToDouble(string obj)
 		{
-			double num = 1.0;
-			return double.TryParse(obj, out num);
+			return double.TryParse(obj, out _);
 		}
 		private void NewMethod()
         {

@@ -95,7 +95,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                             dataBom.BomPaths[0].F3006 = fm.F3006;
                             dataBom.BomPaths[0].F3120 = fm.F3120;
                             dataBom.BomPaths[0].F3121 = fm.F3121;
-                            dataBom.BomPaths[0].F3008 = dataBom.BomPaths[0].F3012 == 0 && !string.IsNullOrEmpty(dataBom.BomPaths[0].F2125) ? dataBom.BomPaths[0].F2125 : dataBom.BomPaths[0].F3000; ;
+                            dataBom.BomPaths[0].F3008 = dataBom.BomPaths[0].F3012 == 0 && !string.IsNullOrEmpty(dataBom.BomPaths[0].F2125) ? dataBom.BomPaths[0].F2125 : dataBom.BomPaths[0].F3000;
                             dataBom.BomPaths[0].F3007 = fm.F3007;
                             dataBom.CurrentFMNo = dataBom.BomPaths[0].F3007;
                             dataBom.IsDelete = true;
@@ -123,7 +123,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                             dataBom.BomPaths[0].F3006 = fm.F3006;
                             dataBom.BomPaths[0].F3008 = fm.F3008;
                             dataBom.BomPaths[0].F3121 = fm.F3121;
-                            dataBom.BomPaths[0].F3120 = dataBom.BomPaths[0].F3012 == 0 && !string.IsNullOrEmpty(dataBom.BomPaths[0].F2125) ? dataBom.BomPaths[0].F2125 : dataBom.BomPaths[0].F3000; ;
+                            dataBom.BomPaths[0].F3120 = dataBom.BomPaths[0].F3012 == 0 && !string.IsNullOrEmpty(dataBom.BomPaths[0].F2125) ? dataBom.BomPaths[0].F2125 : dataBom.BomPaths[0].F3000;
                             dataBom.BomPaths[0].F3007 = fm.F3007;
                             dataBom.CurrentFMNo = dataBom.BomPaths[0].F3007;
                             dataBom.IsDelete = true;
@@ -150,7 +150,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                             dataBom.BomPaths[0].F3120 = fm.F3120;
                             dataBom.BomPaths[0].F3008 = fm.F3008;
                             dataBom.BomPaths[0].F3121 = fm.F3121;
-                            dataBom.BomPaths[0].F3006 = dataBom.BomPaths[0].F3012 == 0 && !string.IsNullOrEmpty(dataBom.BomPaths[0].F2125) ? dataBom.BomPaths[0].F2125 : dataBom.BomPaths[0].F3000; ;
+                            dataBom.BomPaths[0].F3006 = dataBom.BomPaths[0].F3012 == 0 && !string.IsNullOrEmpty(dataBom.BomPaths[0].F2125) ? dataBom.BomPaths[0].F2125 : dataBom.BomPaths[0].F3000;
                             dataBom.BomPaths[0].F3007 = fm.F3007;
                             dataBom.CurrentFMNo = dataBom.BomPaths[0].F3007;
                             dataBom.IsDelete = true;
@@ -503,7 +503,6 @@ namespace Jalnovik.EDS.ConvertToPackage
                         {
                             dataBom.BomPaths[i] = new BomJoinPartBase(fmPart,true);
                         }
-                        part = dataBom.BomPaths[i];
                         i++;
                         continue;
                     }

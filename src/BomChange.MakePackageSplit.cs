@@ -192,7 +192,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                                             // earlier boxes have already taken (qtySum). The later
                                             // parts go in whole.
                                             var betweenVal = cons.FirstOrDefault(p => p.Key.BomID == allCurrentDrawingInfo[childIndex].BomID && p.Key.F3000 == allCurrentDrawingInfo[childIndex].F3000 && p.Key.Qty == allCurrentDrawingInfo[childIndex].Qty).Key;
-                                            cloneChild.Qty = ((double)cons[betweenVal] - qtySum).ToString(CommonMethod.QTYFORMAT);
+                                            cloneChild.Qty = (cons[betweenVal] - qtySum).ToString(CommonMethod.QTYFORMAT);
                                         }
 
                                         pbodsChild.Parts.Add(cloneChild);
@@ -210,7 +210,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                                         if (childIndex == mainPartIndex)
                                         {
                                             var betweenVal2 = cons.FirstOrDefault(p => p.Key.BomID == mainPartInfo[childIndex - allCurrentDrawingInfo.Count].BomID && p.Key.F3000 == mainPartInfo[childIndex - allCurrentDrawingInfo.Count].F3000 && p.Key.Qty == mainPartInfo[childIndex - allCurrentDrawingInfo.Count].Qty).Key;
-                                            mainPartChild.Qty = ((double)cons[betweenVal2] - qtySum).ToString(CommonMethod.QTYFORMAT);
+                                            mainPartChild.Qty = (cons[betweenVal2] - qtySum).ToString(CommonMethod.QTYFORMAT);
                                         }
 
                                         pbodsChild.Parts.Add(mainPartChild);
@@ -270,7 +270,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                         }
                     }
                 }
-                else if (allQty > 0.0 & result)
+                else if (allQty > 0.0 && result)
                 {
                     var par = new PBODSChildEntity
                     {

@@ -52,7 +52,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                     {
                         // Quantity still owed for this part is its demand minus what earlier
                         // packages already took of it. Example: demand 10 with 4 set leaves 6.
-                        double realQTY=(double)dicQty[temp] - countSetted;
+                        double realQTY=dicQty[temp] - countSetted;
                         //找不到对应的非库存件的BOM 基准是该Part配置的装箱数
                         if (realQTY> volumeTemp)
                         {
@@ -138,7 +138,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             //第一种情况 需求的首个之前没有任何设置 这 数量大于 当前已设定的
             //实际数量=当前的数量-已经设置的数量
 
-            double realQTY = (double)dicQty[temp] - countSetted;
+            double realQTY = dicQty[temp] - countSetted;
 
             //当前需求数量=当前是第几件*差异件的装箱数*非任务件的数量
             double currentQTY = currentQty * dicCQty[list1[cIndex].F3001];
@@ -173,7 +173,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                     if (temp != null && dicQty.ContainsKey(temp))
                     {
                         // If no key matches, realQTY keeps the value from the previous row.
-                        realQTY = (double)dicQty[temp] - countSetted;
+                        realQTY = dicQty[temp] - countSetted;
                     }
 
                     //当实际QTY>锁定当前件需要的QTY
@@ -236,7 +236,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             //第一种情况 需求的首个之前没有任何设置 这 数量大于 当前已设定的
             //实际数量=当前的数量-已经设置的数量
 
-            double realQTY = (double)dicQty[temp] - countSetted;
+            double realQTY = dicQty[temp] - countSetted;
 
             //当前需求数量=当前是第几件*差异件的装箱数*非任务件的数量
             double currentQTY = currentQty * dicCQty[list1[cIndex].F3000];
@@ -264,7 +264,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                     //如果存在真正的Bom
                     if (temp != null && dicQty.ContainsKey(temp))
                     {
-                        realQTY = (double)dicQty[temp] - countSetted;
+                        realQTY = dicQty[temp] - countSetted;
                     }
 
                     //当实际QTY>锁定当前状态件需要的QTY
@@ -334,7 +334,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                 BomJoinPartBase clonePart = new BomJoinPartBase(list1[cIndex], true);
                 pbodsPart.ChildParts.Add(clonePart);
                 // Here dicQty is keyed by part number, not by part object as in SetPartToPBODS.
-                double realQTY = (double)dicQty[list1[cIndex].F3000] - countSetted;
+                double realQTY = dicQty[list1[cIndex].F3000] - countSetted;
                 double currentQTY = currentQty * dicCQty[list1[cIndex].F3000];
 
                 //如果实际的数量满足所需的C件数量 则跳出循环
@@ -361,7 +361,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                         {
                             clonePart = new BomJoinPartBase(list1[cIndex], true);
                             pbodsPart.ChildParts.Add(clonePart);
-                            realQTY = (double)dicQty[list1[cIndex].F3000];
+                            realQTY = dicQty[list1[cIndex].F3000];
                         }
                         allNotSame = true;
                         //所需库存件的数量等于实际差额

@@ -127,7 +127,6 @@ namespace Jalnovik.EDS.ConvertToPackage
             return result.ToString();
         }
 
-        private static string _QTYFORMAT;
         /// <summary>
         /// 数量格式化
         /// </summary>
@@ -136,8 +135,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             get
             {
                 // Always an empty format, so double.ToString(QTYFORMAT) gives the general format.
-                _QTYFORMAT = string.Empty;
-                return _QTYFORMAT;
+                return string.Empty;
             }
         }
 
