@@ -9,98 +9,98 @@ public partial class BomChange
 	{
 		private List<EdsBom> MakeDataBoms(EdsBom parent, Guid bomRootGuid, bool isStandard, double count, int level)
 		{
-			List<EdsBom> list = new List<EdsBom>();
-			IEnumerable<BomJoinPartBase> enumerable = from p in this._baseBoms
+			List<EdsBom> dataBoms = new List<EdsBom>();
+			IEnumerable<BomJoinPartBase> children = from p in this._baseBoms
 			where p.BomRootGuid == bomRootGuid
 			select p;
 			// A standard part with no rows of its own falls back to the standard structure for its
 			// root.
-			if (isStandard && (enumerable == null || enumerable.Count<BomJoinPartBase>() == 0))
+			if (isStandard && (children == null || children.Count<BomJoinPartBase>() == 0))
 			{
-				enumerable = this.GetStandardBoms(bomRootGuid);
+				children = this.GetStandardBoms(bomRootGuid);
 			}
 			// A null sequence returns null, which tells the caller this node has no children.
-			if (enumerable == null)
+			if (children == null)
 			{
-				if (list.Count == 0)
+				if (dataBoms.Count == 0)
 				{
 					return null;
 				}
-				return list;
+				return dataBoms;
 			}
 			else
 			{
-				Dictionary<int, List<ParentPathEntity>> dictionary = new Dictionary<int, List<ParentPathEntity>>();
-				List<object> list2 = new List<object>();
+				Dictionary<int, List<ParentPathEntity>> parentPaths = new Dictionary<int, List<ParentPathEntity>>();
+				List<object> parentPathBomIds = new List<object>();
 				// The parent's path is copied into level 1 of the path dictionary, and its BomIDs
 				// are copied in the same order, so every child built in this call shares the same
 				// lineage.
 				if (parent.BomPaths.Count != 0)
 				{
-					List<ParentPathEntity> list3 = new List<ParentPathEntity>();
-					foreach (BomJoinPartBase current in parent.BomPaths)
+					List<ParentPathEntity> parentPath = new List<ParentPathEntity>();
+					foreach (BomJoinPartBase pathPart in parent.BomPaths)
 					{
-						list3.Add(this.SetParentPath(current));
-						list2.Add(current.BomID);
+						parentPath.Add(this.SetParentPath(pathPart));
+						parentPathBomIds.Add(pathPart.BomID);
 					}
-					dictionary.Add(1, list3);
+					parentPaths.Add(1, parentPath);
 				}
 				// Level is raised before logging, so the top call logs at level 1, and the dash
 				// prefix of each line shows the depth. A root with no rows logs no head line.
 				level++;
-				if (level == 1 && enumerable.Any())
+				if (level == 1 && children.Any())
 				{
 					this._stringBuilder.Append(string.Concat(new object[]
 					{
 					"-件号：",
-					enumerable.FirstOrDefault<BomJoinPartBase>().F3000,
+					children.FirstOrDefault<BomJoinPartBase>().F3000,
 					"\t 数量：",
-					enumerable.FirstOrDefault<BomJoinPartBase>().Qty,
+					children.FirstOrDefault<BomJoinPartBase>().Qty,
 					"\t OrDerId:",
-					enumerable.FirstOrDefault<BomJoinPartBase>().OrderId,
+					children.FirstOrDefault<BomJoinPartBase>().OrderId,
 					"\t F3006",
-					enumerable.FirstOrDefault<BomJoinPartBase>().F3006,
+					children.FirstOrDefault<BomJoinPartBase>().F3006,
 					"\t F3007:",
-					enumerable.FirstOrDefault<BomJoinPartBase>().F3007,
+					children.FirstOrDefault<BomJoinPartBase>().F3007,
 					"\t F3008:",
-					enumerable.FirstOrDefault<BomJoinPartBase>().F3008,
+					children.FirstOrDefault<BomJoinPartBase>().F3008,
 					"\t BomRootGuid:",
-					enumerable.FirstOrDefault<BomJoinPartBase>().BomRootGuid,
+					children.FirstOrDefault<BomJoinPartBase>().BomRootGuid,
 					"\t ChildRootGuid:",
-					enumerable.FirstOrDefault<BomJoinPartBase>().ChildRootGuid,
+					children.FirstOrDefault<BomJoinPartBase>().ChildRootGuid,
 					"\t PartGuid:",
-					enumerable.FirstOrDefault<BomJoinPartBase>().PartGuid,
+					children.FirstOrDefault<BomJoinPartBase>().PartGuid,
 					"\r\n"
 					}));
 				}
-				foreach (BomJoinPartBase current2 in enumerable)
+				foreach (BomJoinPartBase child in children)
 				{
-					string text = string.Empty;
+					string depthPrefix = string.Empty;
 					for (int i = 0; i < level; i++)
 					{
-						text += "-";
+						depthPrefix += "-";
 					}
 					this._stringBuilder.Append(string.Concat(new object[]
 					{
-						text,
+						depthPrefix,
 						"件号：",
-						current2.F3000,
+						child.F3000,
 						"\t 数量：",
-						current2.Qty,
+						child.Qty,
 						"\t OrDerId:",
-						current2.OrderId,
+						child.OrderId,
 						"\t F3006:",
-						current2.F3006,
+						child.F3006,
 						"\t F3007:",
-						current2.F3007,
+						child.F3007,
 						"\t F3008:",
-						current2.F3008,
+						child.F3008,
 						"\t BomRootGuid:",
-						current2.BomRootGuid,
+						child.BomRootGuid,
 						"\t ChildRootGuid:",
-						current2.ChildRootGuid,
+						child.ChildRootGuid,
 						"\t PartGuid:",
-						current2.PartGuid,
+						child.PartGuid,
 						"\r\n"
 					}));
 					EdsBom edsBom = new EdsBom(parent);
@@ -108,41 +108,41 @@ public partial class BomChange
 					string loopNo;
 					// The loop name gets the order id in brackets, so equal loop names under
 					// different orders stay apart.
-					if (BomChange.TryGet3DLoopName_New(current2.F3014, out loopName, out loopNo))
+					if (BomChange.TryGet3DLoopName_New(child.F3014, out loopName, out loopNo))
 					{
 						edsBom.LoopName = string.Concat(new object[]
 						{
 							loopName,
 							"_(",
-							current2.OrderId,
+							child.OrderId,
 							")"
 						});
 						
 						edsBom.LoopNo = loopNo;
-						current2.LoopNo = edsBom.LoopNo;
-						current2.LoopName = edsBom.LoopName;
+						child.LoopNo = edsBom.LoopNo;
+						child.LoopName = edsBom.LoopName;
 					}
-                    if (!BusinessCommon.IsEmpty(current2.F3007) && !this._allFm.Contains(current2.F3007)) {
-                        this._allFm.Add(current2.F3007);
+                    if (!BusinessCommon.IsEmpty(child.F3007) && !this._allFm.Contains(child.F3007)) {
+                        this._allFm.Add(child.F3007);
                     }
-                    string text2 = null;
-					bool add = false;
+                    string fmNo = null;
+					bool isMultiFm = false;
 					// The child's own quantity times the count passed from above gives the total
 					// the whole tree needs; the same number feeds every source or ignore total
 					// recorded for this child.
-					double num = BusinessCommon.GetQty(current2.Qty) * count;
-					bool flag = true;
+					double totalQty = BusinessCommon.GetQty(child.Qty) * count;
+					bool isOriginalPart = true;
                     int j;
                     // A package-type function module starts a new package only when no module is
                     // set on the current branch; every ancestor on the path is then queued for
                     // deletion, and any ancestor that already carries F3006 or F3007 is reported
                     // once per part number and drawing type.
-                    if (BusinessCommon.GetPackageType(current2.F3100, current2.F3007) == PackageIdentityType.PackagePart) {
-						flag = false;
+                    if (BusinessCommon.GetPackageType(child.F3100, child.F3007) == PackageIdentityType.PackagePart) {
+						isOriginalPart = false;
 						if (BusinessCommon.IsEmpty(parent.CurrentFMNo)) {
-							current2.LoopNo = edsBom.LoopNo;
-							current2.LoopName = edsBom.LoopName;
-							text2 = current2.F3007;
+							child.LoopNo = edsBom.LoopNo;
+							child.LoopName = edsBom.LoopName;
+							fmNo = child.F3007;
 							for (j = 0; j < parent.BomPaths.Count; j++) {
 								if (!this._deletePartNos.ContainsKey(parent.BomPaths[j].ID)) {
 									this._deletePartNos.Add(parent.BomPaths[j].ID, parent.BomPaths[j].PartGuid);
@@ -170,21 +170,21 @@ public partial class BomChange
                                     }
                                 }
                             }
-                        } else if (parent.CurrentFMNo != current2.F3007 && parent.CurrentFMNo != "Other") {
+                        } else if (parent.CurrentFMNo != child.F3007 && parent.CurrentFMNo != "Other") {
                             if (BusinessCommon.IsEmpty(parent.CurrentFMNo))
-	                            text2 = current2.F3007;
+	                            fmNo = child.F3007;
 	                        else {
-								string text3 = current2.F3000;
-								if (!BusinessCommon.IsEmpty(current2.F3006) || !BusinessCommon.IsEmpty(current2.F3008) || !BusinessCommon.IsEmpty(current2.F3007)) {
-	                                text3 = string.Concat(new string[]
+								string partName = child.F3000;
+								if (!BusinessCommon.IsEmpty(child.F3006) || !BusinessCommon.IsEmpty(child.F3008) || !BusinessCommon.IsEmpty(child.F3007)) {
+	                                partName = string.Concat(new string[]
 	                                {
-										text3,
+										partName,
 										"(",
-										current2.F3006,
+										child.F3006,
 										",",
-										current2.F3007,
+										child.F3007,
 										",",
-										current2.F3008,
+										child.F3008,
 										")"
 	                                });
 	                            }
@@ -193,28 +193,28 @@ public partial class BomChange
 	                            item.ErrorType = ErrorType.FM_HASTWO;
 								item.PartPath = (from p in parent.BomPaths
 								select p.F3000).ToList<string>();
-								item.PartPath.Add(text3);
+								item.PartPath.Add(partName);
 								this.ConvertErrors.Add(item);
-	                            add = true;
+	                            isMultiFm = true;
 	                        }
 	                    }
                     }
-                    var temp = new BomJoinPartBase(current2, true);
-                    temp.ParentPaths = dictionary;
-                    temp.ParentPathBomId = list2;
-                    temp.IsOriginalPart = flag;
-					edsBom.BomPaths.Add(temp);
-                    edsBom.IsMultiFm = add;
-                    temp.LoopName = edsBom.LoopName;
-                    temp.LoopNo = edsBom.LoopNo;
-                    if (!BusinessCommon.IsEmpty(text2))
+                    var part = new BomJoinPartBase(child, true);
+                    part.ParentPaths = parentPaths;
+                    part.ParentPathBomId = parentPathBomIds;
+                    part.IsOriginalPart = isOriginalPart;
+					edsBom.BomPaths.Add(part);
+                    edsBom.IsMultiFm = isMultiFm;
+                    part.LoopName = edsBom.LoopName;
+                    part.LoopNo = edsBom.LoopNo;
+                    if (!BusinessCommon.IsEmpty(fmNo))
 					{
-						edsBom.CurrentFMNo = text2;
+						edsBom.CurrentFMNo = fmNo;
 					}
 					// For drawing type 700 the first path entry is dropped unless it is itself
 					// type 700; the module number then becomes that entry's part number. This
 					// assumes the path holds a 700 entry at index 0 or 1.
-					if (current2.DrawingTypeCode == (int)DrawingTypeCode.FM)
+					if (child.DrawingTypeCode == (int)DrawingTypeCode.FM)
 					{
 						if (edsBom.BomPaths[0].DrawingTypeCode != (int)DrawingTypeCode.FM)
 						{
@@ -223,47 +223,47 @@ public partial class BomChange
 						edsBom.CurrentFMNo = edsBom.BomPaths[0].F3000;
 						edsBom.IsFMAndPBODS = true;
 					}
-					else if (current2.DrawingTypeCode == (int)DrawingTypeCode.PBODS && !this._pbodsParts.Exists((BomJoinPartBase p) => p.PartGuid == current2.PartGuid))
+					else if (child.DrawingTypeCode == (int)DrawingTypeCode.PBODS && !this._pbodsParts.Exists((BomJoinPartBase p) => p.PartGuid == child.PartGuid))
 					{
-						this._pbodsParts.Add(temp);
+						this._pbodsParts.Add(part);
 					}
-					bool flag2 = false;
-					Guid value;
+					bool isStandardChild = false;
+					Guid childRootGuid;
                     // Standard parts, and parts with F3012 equal to 2, look up their child
                     // structure first by parent number alone and then through GetStandardBomRoot;
                     // the result marks the next level as standard.
-                    if ((isStandard || current2.F3012 == 2))
+                    if ((isStandard || child.F3012 == 2))
                     {
                         BomJoinPartBase bomJoinPartBase = (from p in this._baseBoms
-                                                           where p.ParentNumber == current2.F3000
+                                                           where p.ParentNumber == child.F3000
                                                            select p).FirstOrDefault<BomJoinPartBase>();
-                        Guid? guid = (bomJoinPartBase != null) ? new Guid?(bomJoinPartBase.BomRootGuid) : this.GetStandardBomRoot(current2);
-                        flag2 = true;
+                        Guid? guid = (bomJoinPartBase != null) ? new Guid?(bomJoinPartBase.BomRootGuid) : this.GetStandardBomRoot(child);
+                        isStandardChild = true;
                         // With no child root, or an empty Guid, the part is a leaf: its quantity
                         // goes to the source totals and the node is kept in the result.
                         if (!guid.HasValue)
                         {
                             if (edsBom.IsFMAndPBODS)
                             {
-                                this.SetIgnorePart(edsBom.CurrentFMNo, current2.F3000, num);
+                                this.SetIgnorePart(edsBom.CurrentFMNo, child.F3000, totalQty);
                             }
-                            this.SetSourcePart(current2.F3000, num);
-                            list.Add(edsBom);
+                            this.SetSourcePart(child.F3000, totalQty);
+                            dataBoms.Add(edsBom);
                             continue;
                         }
                         if (guid == Guid.Empty)
                         {
                             if (edsBom.IsFMAndPBODS)
                             {
-                                this.SetIgnorePart(edsBom.CurrentFMNo, current2.F3000, num);
+                                this.SetIgnorePart(edsBom.CurrentFMNo, child.F3000, totalQty);
                             }
-                            this.SetSourcePart(current2.F3000, num);
-                            list.Add(edsBom);
+                            this.SetSourcePart(child.F3000, totalQty);
+                            dataBoms.Add(edsBom);
                             continue;
                         }
                         else
                         {
-                            value = guid.Value;
+                            childRootGuid = guid.Value;
                         }
                     }
 					else
@@ -271,34 +271,34 @@ public partial class BomChange
 						// Non-standard parts prefer the child root that matches both parent number
 						// and ChildRootGuid, and fall back to a match on parent number alone.
 						BomJoinPartBase bomJoinPartBase = (from p in this._baseBoms
-						where p.ParentNumber == current2.F3000 && p.BomRootGuid == current2.ChildRootGuid
+						where p.ParentNumber == child.F3000 && p.BomRootGuid == child.ChildRootGuid
 						select p).FirstOrDefault<BomJoinPartBase>() ?? (from p in this._baseBoms
-						where p.ParentNumber == current2.F3000
+						where p.ParentNumber == child.F3000
 						select p).FirstOrDefault<BomJoinPartBase>();
 						Guid? guid = (bomJoinPartBase == null) ? null : new Guid?(bomJoinPartBase.BomRootGuid);
 						if (!guid.HasValue)
 						{
 							if (edsBom.IsFMAndPBODS)
 							{
-								this.SetIgnorePart(edsBom.CurrentFMNo, current2.F3000, num);
+								this.SetIgnorePart(edsBom.CurrentFMNo, child.F3000, totalQty);
 							}
-							this.SetSourcePart(current2.F3000, num);
-							list.Add(edsBom);
+							this.SetSourcePart(child.F3000, totalQty);
+							dataBoms.Add(edsBom);
 							continue;
 						}
 						if (guid == Guid.Empty)
 						{
 							if (edsBom.IsFMAndPBODS)
 							{
-								this.SetIgnorePart(edsBom.CurrentFMNo, current2.F3000, num);
+								this.SetIgnorePart(edsBom.CurrentFMNo, child.F3000, totalQty);
 							}
-							this.SetSourcePart(current2.F3000, num);
-							list.Add(edsBom);
+							this.SetSourcePart(child.F3000, totalQty);
+							dataBoms.Add(edsBom);
 							continue;
 						}
 						else
 						{
-							value = guid.Value;
+							childRootGuid = guid.Value;
 						}
 					}
                     // Nesting is capped at 20 levels; deeper parts are booked as leaves with their
@@ -308,40 +308,40 @@ public partial class BomChange
                     {
                         if (edsBom.IsFMAndPBODS)
                         {
-                            this.SetIgnorePart(edsBom.CurrentFMNo, current2.F3000, num);
+                            this.SetIgnorePart(edsBom.CurrentFMNo, child.F3000, totalQty);
                         }
-                        this.SetSourcePart(current2.F3000, num);
-                        list.Add(edsBom);
+                        this.SetSourcePart(child.F3000, totalQty);
+                        dataBoms.Add(edsBom);
                         continue;
                     }
 
                     // Recursion carries the multiplied quantity down, so a grandchild's total is
                     // the product of every quantity on its path; for example 2 per parent, 3 per
                     // child and a count of 4 gives 24.
-                    List<EdsBom> list5 = this.MakeDataBoms(edsBom, value, flag2, num, level);
+                    List<EdsBom> childDataBoms = this.MakeDataBoms(edsBom, childRootGuid, isStandardChild, totalQty, level);
 					// A null result means the child produced no nodes, so the part is booked as a
 					// leaf here and its quantity is not lost.
-					if (list5 != null)
+					if (childDataBoms != null)
 					{
-						list.AddRange(list5);
+						dataBoms.AddRange(childDataBoms);
 					}
 					else
 					{
 						if (edsBom.IsFMAndPBODS)
 						{
-							this.SetIgnorePart(edsBom.CurrentFMNo, current2.F3000, num);
+							this.SetIgnorePart(edsBom.CurrentFMNo, child.F3000, totalQty);
 						}
-						this.SetSourcePart(current2.F3000, num);
-						list.Add(edsBom);
+						this.SetSourcePart(child.F3000, totalQty);
+						dataBoms.Add(edsBom);
 					}
 				}
 				// An empty list also becomes null, so the caller handles "no children" in only one
 				// way.
-				if (list.Count == 0)
+				if (dataBoms.Count == 0)
 				{
 					return null;
 				}
-				return list;
+				return dataBoms;
 			}
 		}
 		/// <summary>
@@ -359,18 +359,18 @@ public partial class BomChange
 			}
 			if (partNo.Contains("(") && partNo.Contains(")"))
 			{
-				string[] array = partNo.Split(new char[]
+				string[] bracketParts = partNo.Split(new char[]
 				{
 					'('
 				});
-				if (array.Length > 1)
+				if (bracketParts.Length > 1)
 				{
-					string[] array2 = array[1].Split(new char[]
+					string[] suffixParts = bracketParts[1].Split(new char[]
 					{
 						')'
 					});
-					sourceNo = array[0];
-					suffix = array2[0];
+					sourceNo = bracketParts[0];
+					suffix = suffixParts[0];
 				}
 				return true;
 			}
@@ -380,35 +380,35 @@ public partial class BomChange
 		/// Adds to a running total per part number, so a part reached by several paths sums all of
 		/// its quantities.
 		/// </summary>
-		private void SetSourcePart(string childPartNo, double tempQty)
+		private void SetSourcePart(string childPartNo, double qty)
 		{
 			if (this._sourceBoms.ContainsKey(childPartNo))
 			{
-				this._sourceBoms[childPartNo] += tempQty;
+				this._sourceBoms[childPartNo] += qty;
 				return;
 			}
-			this._sourceBoms.Add(childPartNo, tempQty);
+			this._sourceBoms.Add(childPartNo, qty);
 		}
 		/// <summary>
 		/// The same running total, kept per function module and then per part number.
 		/// </summary>
-		private void SetIgnorePart(string currentFm, string childPartNo, double tempQty)
+		private void SetIgnorePart(string currentFm, string childPartNo, double qty)
 		{
 			if (this._ignorePartList.ContainsKey(currentFm))
 			{
 				if (this._ignorePartList[currentFm].ContainsKey(childPartNo))
 				{
-					this._ignorePartList[currentFm][childPartNo] += tempQty;
+					this._ignorePartList[currentFm][childPartNo] += qty;
 					return;
 				}
-				this._ignorePartList[currentFm].Add(childPartNo, tempQty);
+				this._ignorePartList[currentFm].Add(childPartNo, qty);
 				return;
 			}
 			else
 			{
-				var temp = new Dictionary<string, double>();
-                temp.Add(childPartNo, tempQty);
-                this._ignorePartList.Add(currentFm, temp);
+				var partQuantities = new Dictionary<string, double>();
+                partQuantities.Add(childPartNo, qty);
+                this._ignorePartList.Add(currentFm, partQuantities);
 			}
 		}
 		private ParentPathEntity SetParentPath(BomJoinPartBase item)
@@ -430,29 +430,29 @@ public partial class BomChange
 				return;
 			}
 			bom.ChildParts = this.ChildPartsSort(bom.ChildParts);
-			int num = 0;
+			int orderId = 0;
 			int i = 0;
 			while (i < bom.ChildParts.Count)
 			{
-				BomJoinPartBase bomJoinPartBase = bom.ChildParts[i];
-				double num3 = BusinessCommon.GetQty(bomJoinPartBase.Qty) * count;
+				BomJoinPartBase child = bom.ChildParts[i];
+				double totalQty = BusinessCommon.GetQty(child.Qty) * count;
 				// A type 130 child is kept only when PET standard runs are set, when no package
 				// split is asked for, or when one of its children carries a module number;
 				// otherwise it is removed and its quantities are taken back out of the source
 				// totals.
-				if (this._PETStandardRun || !needSplitPackage || bomJoinPartBase.DrawingTypeCode != (int)DrawingTypeCode.PBODS || (bomJoinPartBase.ChildParts.Count != 0 && bomJoinPartBase.ChildParts.Count((BomJoinPartBase p) => !BusinessCommon.IsEmpty(p.F3007)) != 0))
+				if (this._PETStandardRun || !needSplitPackage || child.DrawingTypeCode != (int)DrawingTypeCode.PBODS || (child.ChildParts.Count != 0 && child.ChildParts.Count((BomJoinPartBase p) => !BusinessCommon.IsEmpty(p.F3007)) != 0))
 				{
 					// Only leaves count toward the converted totals, to match how source totals
 					// are booked in MakeDataBoms.
-					if (bomJoinPartBase.ChildParts.Count == 0)
+					if (child.ChildParts.Count == 0)
 					{
-						if (this._transformedBoms.ContainsKey(bomJoinPartBase.F3000))
+						if (this._transformedBoms.ContainsKey(child.F3000))
 						{
-							this._transformedBoms[bomJoinPartBase.F3000] += num3;
+							this._transformedBoms[child.F3000] += totalQty;
 						}
 						else
 						{
-							this._transformedBoms.Add(bomJoinPartBase.F3000, num3);
+							this._transformedBoms.Add(child.F3000, totalQty);
 						}
 					}
 					// Assembly-type parts that still have children were booked as leaves on the
@@ -466,39 +466,39 @@ public partial class BomChange
 						(int)DrawingTypeCode.WS,
 						(int)DrawingTypeCode.EC,
 						(int)DrawingTypeCode.PBODS
-					}.Contains(bomJoinPartBase.DrawingTypeCode) && this._sourceBoms.ContainsKey(bomJoinPartBase.F3000) && bomJoinPartBase.ChildParts.Count > 0)
+					}.Contains(child.DrawingTypeCode) && this._sourceBoms.ContainsKey(child.F3000) && child.ChildParts.Count > 0)
 					{
-						this._sourceBoms[bomJoinPartBase.F3000] -= num3;
+						this._sourceBoms[child.F3000] -= totalQty;
 					}
 					// The index moves on only when a child is kept; after a removal the same index
 					// now points at the next child.
 					i++;
 					// "Other" always sorts to order 999, and the remaining children are numbered
 					// 1, 2, 3 and so on, after sorting.
-					if (bomJoinPartBase.F3000 == "Other")
+					if (child.F3000 == "Other")
 					{
-						bomJoinPartBase.OrderId = 999;
+						child.OrderId = 999;
 					}
 					else
 					{
-						num++;
-						bomJoinPartBase.OrderId = num;
+						orderId++;
+						child.OrderId = orderId;
 					}
-					this.SortChilds(bomJoinPartBase, needSplitPackage, num3);
+					this.SortChilds(child, needSplitPackage, totalQty);
 					continue;
 				}
-				bom.ChildParts.Remove(bomJoinPartBase);
-				if (this._sourceBoms.ContainsKey(bomJoinPartBase.F3000))
+				bom.ChildParts.Remove(child);
+				if (this._sourceBoms.ContainsKey(child.F3000))
 				{
-					this._sourceBoms[bomJoinPartBase.F3000] -= num3;
+					this._sourceBoms[child.F3000] -= totalQty;
 				}
 				// The removed part's direct children have their totals reduced by the parent total
 				// times their own quantity; only one level below is adjusted.
-				foreach (BomJoinPartBase current in from item in bomJoinPartBase.ChildParts
+				foreach (BomJoinPartBase grandchild in from item in child.ChildParts
 				where this._sourceBoms.ContainsKey(item.F3000)
 				select item)
 				{
-					this._sourceBoms[current.F3000] -= num3 * BusinessCommon.GetQty(current.Qty);
+					this._sourceBoms[grandchild.F3000] -= totalQty * BusinessCommon.GetQty(grandchild.Qty);
 				}
 			}
 		}
@@ -511,17 +511,17 @@ public partial class BomChange
 			{
 				return new List<BomJoinPartBase>();
 			}
-			List<BomJoinPartBase> list = (from p in childParts
+			List<BomJoinPartBase> sortedParts = (from p in childParts
 			where !p.IsOriginalPart
 			select p).OrderBy((BomJoinPartBase p) => p.F3000).ToList<BomJoinPartBase>();
-			List<BomJoinPartBase> list2 = (from p in childParts
+			List<BomJoinPartBase> originalParts = (from p in childParts
 			where p.IsOriginalPart
 			select p).OrderBy((BomJoinPartBase p) => p.F3000).ToList<BomJoinPartBase>();
-			if (list2.Count > 0)
+			if (originalParts.Count > 0)
 			{
-				list.AddRange(list2);
+				sortedParts.AddRange(originalParts);
 			}
-			return list;
+			return sortedParts;
 		}
 		private bool IsSamePart(BomJoinPartBase source, BomJoinPartBase target)
 		{
@@ -537,12 +537,12 @@ public partial class BomChange
 		{
 			if (source.ChildParts.Count > 0 && target.ChildParts.Count > 0 && source.ChildParts.Count == target.ChildParts.Count)
 			{
-				foreach (BomJoinPartBase current in source.ChildParts)
+				foreach (BomJoinPartBase sourceChild in source.ChildParts)
 				{
-					BomJoinPartBase target2 = target.ChildParts.FirstOrDefault((BomJoinPartBase p) => p.PartGuid == current.PartGuid);
-					if (BomChange.Judgement(current, target2, propertys, result))
+					BomJoinPartBase targetChild = target.ChildParts.FirstOrDefault((BomJoinPartBase p) => p.PartGuid == sourceChild.PartGuid);
+					if (BomChange.Judgement(sourceChild, targetChild, propertys, result))
 					{
-						if (!BomChange.Recursion(current, target2, propertys, result))
+						if (!BomChange.Recursion(sourceChild, targetChild, propertys, result))
 						{
 							result = false;
 							break;
@@ -577,35 +577,35 @@ public partial class BomChange
 			{
 				return false;
 			}
-			foreach (string current in propertys)
+			foreach (string propertyName in propertys)
 			{
-				System.Reflection.PropertyInfo propertyInfo = source.GetType().GetProperties().FirstOrDefault((System.Reflection.PropertyInfo p) => p.Name == current);
-				System.Reflection.PropertyInfo propertyInfo2 = target.GetType().GetProperties().FirstOrDefault((System.Reflection.PropertyInfo p) => p.Name == current);
-				if (propertyInfo == null && propertyInfo2 == null)
+				System.Reflection.PropertyInfo sourceProperty = source.GetType().GetProperties().FirstOrDefault((System.Reflection.PropertyInfo p) => p.Name == propertyName);
+				System.Reflection.PropertyInfo targetProperty = target.GetType().GetProperties().FirstOrDefault((System.Reflection.PropertyInfo p) => p.Name == propertyName);
+				if (sourceProperty == null && targetProperty == null)
 				{
 					result = true;
 				}
 				else
 				{
-					if (propertyInfo == null || propertyInfo2 == null)
+					if (sourceProperty == null || targetProperty == null)
 					{
 						result = false;
 						break;
 					}
-					object value = propertyInfo.GetValue(source, null);
-					object value2 = propertyInfo2.GetValue(target, null);
-					if (value == null && value2 == null)
+					object sourceValue = sourceProperty.GetValue(source, null);
+					object targetValue = targetProperty.GetValue(target, null);
+					if (sourceValue == null && targetValue == null)
 					{
 						result = true;
 					}
 					else
 					{
-						if (value == null || value2 == null)
+						if (sourceValue == null || targetValue == null)
 						{
 							result = false;
 							break;
 						}
-						if (!value.Equals(value2))
+						if (!sourceValue.Equals(targetValue))
 						{
 							result = false;
 							break;
@@ -661,34 +661,34 @@ public partial class BomChange
 		{
 			string configurationGroup = string.Empty;
 			UnStandardReasons unStandardReasons = UnStandardReasons.CoverXmlTorReasons(unStandardReason);
-			foreach (PartUnStandardType current in partUnStandardTypes)
+			foreach (PartUnStandardType unStandardType in partUnStandardTypes)
 			{
-				if (current == PartUnStandardType.UNSTANDARD_CHILD)
+				if (unStandardType == PartUnStandardType.UNSTANDARD_CHILD)
 				{
-					unStandardReasons.Add(string.Empty, (int)current, new string[]
+					unStandardReasons.Add(string.Empty, (int)unStandardType, new string[]
 					{
 						partNo
 					});
 				}
-				if (current == PartUnStandardType.DLLFILE_AND_PART_NOFOUND)
+				if (unStandardType == PartUnStandardType.DLLFILE_AND_PART_NOFOUND)
 				{
-					unStandardReasons.Add(string.Empty, (int)current, new string[]
+					unStandardReasons.Add(string.Empty, (int)unStandardType, new string[]
 					{
 						partNo
 					});
 				}
-				if (current == PartUnStandardType.DIFFERENTMP)
+				if (unStandardType == PartUnStandardType.DIFFERENTMP)
 				{
 					configurationGroup = "MFGAssemblyNoConditionMP";
-					unStandardReasons.Add(configurationGroup, (int)current, new string[]
+					unStandardReasons.Add(configurationGroup, (int)unStandardType, new string[]
 					{
 						partNo
 					});
 				}
-				if (current == PartUnStandardType.DIFFERENTLIST)
+				if (unStandardType == PartUnStandardType.DIFFERENTLIST)
 				{
 					configurationGroup = "MFGAssemblyNoCondition";
-					unStandardReasons.Add(configurationGroup, (int)current, new string[]
+					unStandardReasons.Add(configurationGroup, (int)unStandardType, new string[]
 					{
 						partNo
 					});
@@ -705,59 +705,59 @@ public partial class BomChange
 			// subtractions cancel are not reported as missing.
 			this._sourceBoms = this._sourceBoms.Where((KeyValuePair<string, double> p) => Math.Abs(p.Value) > 1E-10).ToDictionary((KeyValuePair<string, double> p) => p.Key, (KeyValuePair<string, double> p) => p.Value);
 			this._transformedBoms = this._transformedBoms.Where((KeyValuePair<string, double> p) => Math.Abs(p.Value) > 1E-10).ToDictionary((KeyValuePair<string, double> p) => p.Key, (KeyValuePair<string, double> p) => p.Value);
-			foreach (KeyValuePair<string, double> current in this._sourceBoms.Where((KeyValuePair<string, double> p) => !this._transformedBoms.ContainsKey(p.Key)))
+			foreach (KeyValuePair<string, double> sourceBom in this._sourceBoms.Where((KeyValuePair<string, double> p) => !this._transformedBoms.ContainsKey(p.Key)))
 			{
 				stringBuilder.Append("件号：");
-				stringBuilder.Append(current.Key);
+				stringBuilder.Append(sourceBom.Key);
 				stringBuilder.Append("在制造Bom中不存在。\r\n");
-				this.VerifyQuantityResult.Add(current.Key, new KeyValuePair<double, double>(current.Value, 0));
+				this.VerifyQuantityResult.Add(sourceBom.Key, new KeyValuePair<double, double>(sourceBom.Value, 0));
 				ErrorBom item = new ErrorBom
 				{
-					PartNo = current.Key,
+					PartNo = sourceBom.Key,
 					ErrorType = ErrorType.Part_NotExistMBom,
 					ErrorQuantityList = new Dictionary<string, KeyValuePair<double, double>>()
 				};
-				item.ErrorQuantityList.Add(current.Key, new KeyValuePair<double, double>(current.Value, 0));
+				item.ErrorQuantityList.Add(sourceBom.Key, new KeyValuePair<double, double>(sourceBom.Value, 0));
 				this.ConvertErrors.Add(item);
 			}
-			foreach (KeyValuePair<string, double> current2 in this._transformedBoms.Where((KeyValuePair<string, double> p) => !this._sourceBoms.ContainsKey(p.Key)))
+			foreach (KeyValuePair<string, double> transformedBom in this._transformedBoms.Where((KeyValuePair<string, double> p) => !this._sourceBoms.ContainsKey(p.Key)))
 			{
 				stringBuilder.Append("件号：");
-				stringBuilder.Append(current2.Key);
+				stringBuilder.Append(transformedBom.Key);
 				stringBuilder.Append("在设计Bom中不存在。\r\n");
-				this.VerifyQuantityResult.Add(current2.Key, new KeyValuePair<double, double>(0, current2.Value));
+				this.VerifyQuantityResult.Add(transformedBom.Key, new KeyValuePair<double, double>(0, transformedBom.Value));
 				ErrorBom item = new ErrorBom
 				{
-					PartNo = current2.Key,
+					PartNo = transformedBom.Key,
 					ErrorType = ErrorType.Part_NotExistDesignBom,
 					ErrorQuantityList = new Dictionary<string, KeyValuePair<double, double>>()
 				};
-				item.ErrorQuantityList.Add(current2.Key, new KeyValuePair<double, double>(0, current2.Value));
+				item.ErrorQuantityList.Add(transformedBom.Key, new KeyValuePair<double, double>(0, transformedBom.Value));
 				this.ConvertErrors.Add(item);
 			}
-			foreach (KeyValuePair<string, double> current3 in this._transformedBoms)
+			foreach (KeyValuePair<string, double> transformedBom in this._transformedBoms)
 			{
-				if (this._sourceBoms.ContainsKey(current3.Key))
+				if (this._sourceBoms.ContainsKey(transformedBom.Key))
 				{
 					// Quantities are doubles, so equality means a difference under 1E-10.
-					if (!(Math.Abs(current3.Value - this._sourceBoms[current3.Key]) < 1E-10))
+					if (!(Math.Abs(transformedBom.Value - this._sourceBoms[transformedBom.Key]) < 1E-10))
 					{
 						stringBuilder.Append("件号：");
-						stringBuilder.Append(current3.Key);
+						stringBuilder.Append(transformedBom.Key);
 						stringBuilder.Append("设计件号数量：\t");
-						stringBuilder.Append(this._sourceBoms[current3.Key]);
+						stringBuilder.Append(this._sourceBoms[transformedBom.Key]);
 						stringBuilder.Append("\t");
 						stringBuilder.Append("制造件号数量：\t");
-						stringBuilder.Append(current3.Value);
+						stringBuilder.Append(transformedBom.Value);
 						stringBuilder.Append("\r\n");
-						this.VerifyQuantityResult.Add(current3.Key, new KeyValuePair<double, double>(this._sourceBoms[current3.Key], current3.Value));
+						this.VerifyQuantityResult.Add(transformedBom.Key, new KeyValuePair<double, double>(this._sourceBoms[transformedBom.Key], transformedBom.Value));
 						ErrorBom item = new ErrorBom
 						{
-							PartNo = current3.Key,
+							PartNo = transformedBom.Key,
 							ErrorType = ErrorType.Part_Quantity,
 							ErrorQuantityList = new Dictionary<string, KeyValuePair<double, double>>()
 						};
-						item.ErrorQuantityList.Add(current3.Key, new KeyValuePair<double, double>(this._sourceBoms[current3.Key], current3.Value));
+						item.ErrorQuantityList.Add(transformedBom.Key, new KeyValuePair<double, double>(this._sourceBoms[transformedBom.Key], transformedBom.Value));
 						this.ConvertErrors.Add(item);
 					}
 				}
@@ -775,14 +775,14 @@ public partial class BomChange
 		{
 			return double.TryParse(obj, out _);
 		}
-		private void NewMethod()
+		private void FindSampleLoopPaths()
         {
             var filter = new {
-                temp = "XL0101A_A1(2)",
+                loopNo = "XL0101A_A1(2)",
                 index = 1
             };
 			foreach (EdsBom current in (from p in this._dataBoms
-			where p.LoopNo == filter.temp
+			where p.LoopNo == filter.loopNo
 			select p).ToList<EdsBom>()) {
 			}
 		}
