@@ -46,18 +46,18 @@ namespace Jalnovik.EDS.ConvertToPackage
                     if(this.PackageProcessing(pathList, dataBom))
                         continue;
                     // ETOPOM
-                    List<BomJoinPartBase> AEs = _baseBoms.Where(o =>
+                    List<BomJoinPartBase> packagedRows = _baseBoms.Where(o =>
                         o.F3121 == dataBom.BomPaths[0].F3000 ||
                         o.F3121 == dataBom.BomPaths[0].F2125).ToList();
 
-                    if (AEs.Count > 0)
+                    if (packagedRows.Count > 0)
                     {
                         dataBom.IsDelete = true;
                         continue;
                     }
                     else
                     {
-                        BomJoinPartBase fm = AEs.FirstOrDefault(o => !BusinessCommon.IsEmpty(o.F3007));
+                        BomJoinPartBase fm = packagedRows.FirstOrDefault(o => !BusinessCommon.IsEmpty(o.F3007));
                         if (fm != null)
                         {
                             dataBom.BomPaths[0].F3006 = fm.F3006;
@@ -78,18 +78,18 @@ namespace Jalnovik.EDS.ConvertToPackage
                     if (this.PackageProcessing(pathList, dataBom))
                         continue;
                     // WSTOP
-                    List<BomJoinPartBase> As = _baseBoms.Where(o =>
+                    List<BomJoinPartBase> packagedRows = _baseBoms.Where(o =>
                         o.F3008 == dataBom.BomPaths[0].F3000 ||
                         o.F3008 == dataBom.BomPaths[0].F2125).ToList();
 
-                    if (As.Count > 0)
+                    if (packagedRows.Count > 0)
                     {
                         dataBom.IsDelete = true;
                         continue;
                     }
                     else
                     {
-                        BomJoinPartBase fm = As.FirstOrDefault(o => !BusinessCommon.IsEmpty(o.F3007));
+                        BomJoinPartBase fm = packagedRows.FirstOrDefault(o => !BusinessCommon.IsEmpty(o.F3007));
                         if (fm != null)
                         {
                             dataBom.BomPaths[0].F3006 = fm.F3006;
@@ -107,17 +107,17 @@ namespace Jalnovik.EDS.ConvertToPackage
                     if (this.PackageProcessing(pathList, dataBom))
                         continue;
                     // WSTOE
-                    List<BomJoinPartBase> Cs = _baseBoms.Where(o =>
+                    List<BomJoinPartBase> packagedRows = _baseBoms.Where(o =>
                         o.F3120 == dataBom.BomPaths[0].F3000 ||
                         o.F3120 == dataBom.BomPaths[0].F2125).ToList();
-                    if (Cs.Count > 0)
+                    if (packagedRows.Count > 0)
                     {
                         dataBom.IsDelete = true;
                         continue;
                     }
                     else
                     {
-                        BomJoinPartBase fm = Cs.FirstOrDefault(o => !BusinessCommon.IsEmpty(o.F3007));
+                        BomJoinPartBase fm = packagedRows.FirstOrDefault(o => !BusinessCommon.IsEmpty(o.F3007));
                         if (fm != null)
                         {
                             dataBom.BomPaths[0].F3006 = fm.F3006;
@@ -134,17 +134,17 @@ namespace Jalnovik.EDS.ConvertToPackage
                 {
                     if (this.PackageProcessing(pathList, dataBom)) continue;
                     // ATOWS
-                    List<BomJoinPartBase> Ds = _baseBoms.Where(o =>
+                    List<BomJoinPartBase> packagedRows = _baseBoms.Where(o =>
                         o.F3006 == dataBom.BomPaths[0].F3000 ||
                         o.F3006 == dataBom.BomPaths[0].F2125).ToList();
-                    if (Ds.Count > 0)
+                    if (packagedRows.Count > 0)
                     {
                         dataBom.IsDelete = true;
                         continue;
                     }
                     else
                     {
-                        BomJoinPartBase fm = Ds.FirstOrDefault(o => !BusinessCommon.IsEmpty(o.F3007));
+                        BomJoinPartBase fm = packagedRows.FirstOrDefault(o => !BusinessCommon.IsEmpty(o.F3007));
                         if (fm != null)
                         {
                             dataBom.BomPaths[0].F3120 = fm.F3120;
@@ -352,34 +352,34 @@ namespace Jalnovik.EDS.ConvertToPackage
                         // This finds the first position where the recorded parent-ID lists of the
                         // package differ. The shared prefix is kept and everything after it is
                         // queued for deletion. For example, lists [a,b,c] and [a,d,c] share one
-                        // leading entry, so snID is 1 and [b,c] and [d,c] are deleted.
+                        // leading entry, so sharedCount is 1 and [b,c] and [d,c] are deleted.
                         int count = _packageParentInfos[packageNo].ParentPartNo.Values.Min(p => p.Count);
-                        int snID = 0;
-                        bool isF = false;
-                        for (; snID < count; snID++)
+                        int sharedCount = 0;
+                        bool isDifferent = false;
+                        for (; sharedCount < count; sharedCount++)
                         {
-                            Guid? fID = null;
+                            Guid? firstId = null;
                             foreach (List<Guid> gs in _packageParentInfos[packageNo].ParentPartNo.Values)
                             {
-                                if (fID == null)
+                                if (firstId == null)
                                 {
-                                    fID = gs[snID];
+                                    firstId = gs[sharedCount];
                                 }
-                                else if (fID != gs[snID])
+                                else if (firstId != gs[sharedCount])
                                 {
-                                    isF = true;
+                                    isDifferent = true;
                                     break;
                                 }
 
                             }
-                            if (isF)
+                            if (isDifferent)
                             {
                                 break;
                             }
                         }
                         foreach (KeyValuePair<int, List<Guid>> keyValue in _packageParentInfos[packageNo].ParentPartNo)
                         {
-                            keyValue.Value.RemoveRange(0, snID);
+                            keyValue.Value.RemoveRange(0, sharedCount);
                             _deletePartNoAEs.AddRange(keyValue.Value);
                         }
 

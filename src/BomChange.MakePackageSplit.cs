@@ -96,8 +96,8 @@ namespace Jalnovik.EDS.ConvertToPackage
                         // Puts the whole remaining quantity into the first queued box; the other
                         // queued boxes get nothing.
                         case "ALL":
-                            var child = this.GetPBODSPart(partList, pbodsNo[0], fm, fmPart, false, ref commPart);
-                            this.SetPartToPBODS(allCurrentDrawingInfo, mainPartInfo, child, cons, dicPbods, allQty, commPart, item.Value.PackageSplitByPart, ref qtySum, ref mainPartIndex, ref allQty);
+                            var firstBox = this.GetPBODSPart(partList, pbodsNo[0], fm, fmPart, false, ref commPart);
+                            this.SetPartToPBODS(allCurrentDrawingInfo, mainPartInfo, firstBox, cons, dicPbods, allQty, commPart, item.Value.PackageSplitByPart, ref qtySum, ref mainPartIndex, ref allQty);
 
                             break;
                         // Even split with the remainder in the first box. For example, 10 over 3
@@ -118,8 +118,8 @@ namespace Jalnovik.EDS.ConvertToPackage
                                     qty = (int)currentQty / pbodsNo.Count;
                                 }
 
-                                var child2 = this.GetPBODSPart(partList, pbodsNo[j], fm, fmPart, false, ref commPart);
-                                this.SetPartToPBODS(allCurrentDrawingInfo, mainPartInfo, child2, cons, dicPbods, qty, commPart, item.Value.PackageSplitByPart, ref qtySum, ref mainPartIndex, ref allQty);
+                                var box = this.GetPBODSPart(partList, pbodsNo[j], fm, fmPart, false, ref commPart);
+                                this.SetPartToPBODS(allCurrentDrawingInfo, mainPartInfo, box, cons, dicPbods, qty, commPart, item.Value.PackageSplitByPart, ref qtySum, ref mainPartIndex, ref allQty);
                             }
 
                             break;
@@ -128,18 +128,18 @@ namespace Jalnovik.EDS.ConvertToPackage
                         case "DED":
                             for (var k = 0; k < pbodsNo.Count; k++)
                             {
-                                double qty3;
+                                double qty;
                                 if (k == pbodsNo.Count - 1)
                                 {
-                                    qty3 = (int)currentQty / pbodsNo.Count + currentQty % pbodsNo.Count;
+                                    qty = (int)currentQty / pbodsNo.Count + currentQty % pbodsNo.Count;
                                 }
                                 else
                                 {
-                                    qty3 = (int)currentQty / pbodsNo.Count;
+                                    qty = (int)currentQty / pbodsNo.Count;
                                 }
 
-                                var child5 = this.GetPBODSPart(partList, pbodsNo[k], fm, fmPart, false, ref commPart);
-                                this.SetPartToPBODS(allCurrentDrawingInfo, mainPartInfo, child5, cons, dicPbods, qty3, commPart, item.Value.PackageSplitByPart, ref qtySum, ref mainPartIndex, ref allQty);
+                                var box = this.GetPBODSPart(partList, pbodsNo[k], fm, fmPart, false, ref commPart);
+                                this.SetPartToPBODS(allCurrentDrawingInfo, mainPartInfo, box, cons, dicPbods, qty, commPart, item.Value.PackageSplitByPart, ref qtySum, ref mainPartIndex, ref allQty);
                             }
 
                             break;
@@ -148,8 +148,8 @@ namespace Jalnovik.EDS.ConvertToPackage
                         case "DE":
                             for (var l = 0; l < pbodsNo.Count; l++)
                             {
-                                var child4 = this.GetPBODSPart(partList, pbodsNo[l], fm, fmPart, false, ref commPart);
-                                this.SetPartToPBODS(allCurrentDrawingInfo, mainPartInfo, child4, cons, dicPbods, currentQty / pbodsNo.Count, commPart, item.Value.PackageSplitByPart, ref qtySum, ref mainPartIndex, ref allQty);
+                                var box = this.GetPBODSPart(partList, pbodsNo[l], fm, fmPart, false, ref commPart);
+                                this.SetPartToPBODS(allCurrentDrawingInfo, mainPartInfo, box, cons, dicPbods, currentQty / pbodsNo.Count, commPart, item.Value.PackageSplitByPart, ref qtySum, ref mainPartIndex, ref allQty);
                             }
 
                             allQty = 0.0;
@@ -191,8 +191,8 @@ namespace Jalnovik.EDS.ConvertToPackage
                                             // quantity, its original quantity in cons minus what
                                             // earlier boxes have already taken (qtySum). The later
                                             // parts go in whole.
-                                            var betweenVal = cons.FirstOrDefault(p => p.Key.BomID == allCurrentDrawingInfo[childIndex].BomID && p.Key.F3000 == allCurrentDrawingInfo[childIndex].F3000 && p.Key.Qty == allCurrentDrawingInfo[childIndex].Qty).Key;
-                                            cloneChild.Qty = (cons[betweenVal] - qtySum).ToString(CommonMethod.QTYFORMAT);
+                                            var key = cons.FirstOrDefault(p => p.Key.BomID == allCurrentDrawingInfo[childIndex].BomID && p.Key.F3000 == allCurrentDrawingInfo[childIndex].F3000 && p.Key.Qty == allCurrentDrawingInfo[childIndex].Qty).Key;
+                                            cloneChild.Qty = (cons[key] - qtySum).ToString(CommonMethod.QTYFORMAT);
                                         }
 
                                         pbodsChild.Parts.Add(cloneChild);
@@ -209,8 +209,8 @@ namespace Jalnovik.EDS.ConvertToPackage
                                         var mainPartChild = new BomJoinPartBase(mainPartInfo[childIndex - allCurrentDrawingInfo.Count], true);
                                         if (childIndex == mainPartIndex)
                                         {
-                                            var betweenVal2 = cons.FirstOrDefault(p => p.Key.BomID == mainPartInfo[childIndex - allCurrentDrawingInfo.Count].BomID && p.Key.F3000 == mainPartInfo[childIndex - allCurrentDrawingInfo.Count].F3000 && p.Key.Qty == mainPartInfo[childIndex - allCurrentDrawingInfo.Count].Qty).Key;
-                                            mainPartChild.Qty = (cons[betweenVal2] - qtySum).ToString(CommonMethod.QTYFORMAT);
+                                            var key = cons.FirstOrDefault(p => p.Key.BomID == mainPartInfo[childIndex - allCurrentDrawingInfo.Count].BomID && p.Key.F3000 == mainPartInfo[childIndex - allCurrentDrawingInfo.Count].F3000 && p.Key.Qty == mainPartInfo[childIndex - allCurrentDrawingInfo.Count].Qty).Key;
+                                            mainPartChild.Qty = (cons[key] - qtySum).ToString(CommonMethod.QTYFORMAT);
                                         }
 
                                         pbodsChild.Parts.Add(mainPartChild);
@@ -228,8 +228,8 @@ namespace Jalnovik.EDS.ConvertToPackage
                                     break;
                                 }
 
-                                var child3 = this.GetPBODSPart(partList, pbodsNo[m], fm, fmPart, false, ref commPart);
-                                this.SetPartToPBODS(allCurrentDrawingInfo, mainPartInfo, child3, cons, dicPbods, boxQty, commPart, item.Value.PackageSplitByPart, ref qtySum, ref mainPartIndex, ref allQty);
+                                var box = this.GetPBODSPart(partList, pbodsNo[m], fm, fmPart, false, ref commPart);
+                                this.SetPartToPBODS(allCurrentDrawingInfo, mainPartInfo, box, cons, dicPbods, boxQty, commPart, item.Value.PackageSplitByPart, ref qtySum, ref mainPartIndex, ref allQty);
                             }
 
                             break;
@@ -272,7 +272,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                 }
                 else if (allQty > 0.0 && result)
                 {
-                    var par = new PBODSChildEntity
+                    var overflowBox = new PBODSChildEntity
                     {
                         FMPart = fm,
                         PBODSNo = item.Value.PrimaryPart.ToPackNo
@@ -305,16 +305,16 @@ namespace Jalnovik.EDS.ConvertToPackage
                                 // Skips any part already placed in an overflow box with this
                                 // number for this product, so the same part is not added twice
                                 // across rules or calls.
-                                if (this._pbodsChildsRemain.FirstOrDefault(p => p.PBODSNo == par.PBODSNo && p.FMPart.F3000 == fm.F3000 && p.Parts.FirstOrDefault(o => o.PartID == part.PartID && o.BomID == part.BomID && part.F3000 == o.F3000) != null) != null)
+                                if (this._pbodsChildsRemain.FirstOrDefault(p => p.PBODSNo == overflowBox.PBODSNo && p.FMPart.F3000 == fm.F3000 && p.Parts.FirstOrDefault(o => o.PartID == part.PartID && o.BomID == part.BomID && part.F3000 == o.F3000) != null) != null)
                                 {
                                     mainPartIndex++;
                                     continue;
                                 }
 
-                                par.Parts.Add(part);
-                                if (!this._pbodsChildsRemain.Exists(p => p.PBODSNo == par.PBODSNo && p.FMPart.F3000 == fm.F3000))
+                                overflowBox.Parts.Add(part);
+                                if (!this._pbodsChildsRemain.Exists(p => p.PBODSNo == overflowBox.PBODSNo && p.FMPart.F3000 == fm.F3000))
                                 {
-                                    this._pbodsChildsRemain.Add(par);
+                                    this._pbodsChildsRemain.Add(overflowBox);
                                 }
 
                                 mainPartIndex++;
@@ -341,16 +341,16 @@ namespace Jalnovik.EDS.ConvertToPackage
                                     qtySum = 0.0;
                                 }
 
-                                if (this._pbodsChildsRemain.FirstOrDefault(p => p.PBODSNo == par.PBODSNo && p.FMPart.F3000 == fm.F3000 && p.Parts.FirstOrDefault(o => o.PartID == part.PartID && o.BomID == part.BomID && part.F3000 == o.F3000) != null) != null)
+                                if (this._pbodsChildsRemain.FirstOrDefault(p => p.PBODSNo == overflowBox.PBODSNo && p.FMPart.F3000 == fm.F3000 && p.Parts.FirstOrDefault(o => o.PartID == part.PartID && o.BomID == part.BomID && part.F3000 == o.F3000) != null) != null)
                                 {
                                     mainPartIndex++;
                                     continue;
                                 }
 
-                                par.Parts.Add(part);
-                                if (!this._pbodsChildsRemain.Exists(p => p.PBODSNo == par.PBODSNo && p.FMPart.F3000 == fm.F3000))
+                                overflowBox.Parts.Add(part);
+                                if (!this._pbodsChildsRemain.Exists(p => p.PBODSNo == overflowBox.PBODSNo && p.FMPart.F3000 == fm.F3000))
                                 {
-                                    this._pbodsChildsRemain.Add(par);
+                                    this._pbodsChildsRemain.Add(overflowBox);
                                 }
 
                                 mainPartIndex++;

@@ -13,8 +13,8 @@ namespace Jalnovik.EDS.ConvertToPackage
         /// <summary>
         /// 根据生成的库存件及非库存件列表生成PBODS
         /// </summary>
-        /// <param name="list">库存件列表</param>
-        /// <param name="list1">非库存件列表</param>
+        /// <param name="allCurrentDrawingInfo">库存件列表</param>
+        /// <param name="mainPartInfo">非库存件列表</param>
         /// <param name="pbodsPart">PBODS对象</param>
         /// <param name="dicQty">需求数量统计列表</param>
         /// <param name="dicCQty">差异件列表</param>
@@ -24,7 +24,7 @@ namespace Jalnovik.EDS.ConvertToPackage
         /// <param name="index">库存件索引</param>
         /// <param name="count">剩余数量,处理后减去总体积</param>
         /// <param name="isSplitByPart"> TRUE按件 FALSE按状态</param>
-        private void SetPartToPBODS(List<BomJoinPartBase> list, List<BomJoinPartBase> list1, BomJoinPartBase pbodsPart, Dictionary<BomJoinPartBase, double> dicQty,
+        private void SetPartToPBODS(List<BomJoinPartBase> allCurrentDrawingInfo, List<BomJoinPartBase> mainPartInfo, BomJoinPartBase pbodsPart, Dictionary<BomJoinPartBase, double> dicQty,
            Dictionary<string, double> dicCQty, double volume, List<string> settedParts, bool isSplitByPart, ref double countSetted, ref int index, ref double count)
         {
             // Works on a copy so that count can still be reduced by the full volume after the
@@ -33,7 +33,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             while (volumeTemp > 0)
             {
                 //循环数据
-                if (index < list.Count)
+                if (index < allCurrentDrawingInfo.Count)
                 {
                     // The lambda below captures a local copy of index, because index is a ref
                     // parameter and cannot be captured by a lambda.
@@ -41,18 +41,18 @@ namespace Jalnovik.EDS.ConvertToPackage
                     // The child is added to the package before its quantity is known; if no
                     // matching key is found below, it stays with the quantity copied from the
                     // source part.
-                    BomJoinPartBase clonePart = SetChildPart(pbodsPart, list[index]);
+                    BomJoinPartBase clonePart = SetChildPart(pbodsPart, allCurrentDrawingInfo[index]);
 
                     // The match is on BomID, F3000 and the Qty text.
-                    BomJoinPartBase temp = dicQty.Keys.FirstOrDefault(p => p.BomID == list[indexTemp].BomID && p.F3000 == list[indexTemp].F3000
-                        && p.Qty == list[indexTemp].Qty);
+                    BomJoinPartBase qtyKey = dicQty.Keys.FirstOrDefault(p => p.BomID == allCurrentDrawingInfo[indexTemp].BomID && p.F3000 == allCurrentDrawingInfo[indexTemp].F3000
+                        && p.Qty == allCurrentDrawingInfo[indexTemp].Qty);
 
                     //如果存在真正的Bom
-                    if (temp != null && dicQty.ContainsKey(temp))
+                    if (qtyKey != null && dicQty.ContainsKey(qtyKey))
                     {
                         // Quantity still owed for this part is its demand minus what earlier
                         // packages already took of it. Example: demand 10 with 4 set leaves 6.
-                        double realQTY=dicQty[temp] - countSetted;
+                        double realQTY=dicQty[qtyKey] - countSetted;
                         //找不到对应的非库存件的BOM 基准是该Part配置的装箱数
                         if (realQTY> volumeTemp)
                         {
@@ -87,29 +87,29 @@ namespace Jalnovik.EDS.ConvertToPackage
                 else
                 {
                     //当前的C件的索引=总索引-包含的别作为Parent的任务件BOM
-                    int cIndex = index - list.Count;
+                    int cIndex = index - allCurrentDrawingInfo.Count;
                     //当非库存件索引超出范围，那么跳出循环
-                    if (cIndex >= list1.Count || cIndex < 0)
+                    if (cIndex >= mainPartInfo.Count || cIndex < 0)
                     {
                         // Both lists are used up; any unfilled volume is dropped, and count is
                         // still reduced by the full volume.
                         break;
                     }
                     //找到真正的QTY数目
-                    BomJoinPartBase temp = dicQty.Keys.FirstOrDefault(p => p.BomID == list1[cIndex].BomID && p.F3000 == list1[cIndex].F3000 && p.Qty == list1[cIndex].Qty);
+                    BomJoinPartBase qtyKey = dicQty.Keys.FirstOrDefault(p => p.BomID == mainPartInfo[cIndex].BomID && p.F3000 == mainPartInfo[cIndex].F3000 && p.Qty == mainPartInfo[cIndex].Qty);
 
                     //如果存在真正的Bom
-                    if (temp != null && dicQty.ContainsKey(temp))
+                    if (qtyKey != null && dicQty.ContainsKey(qtyKey))
                     {
                         // When isSplitByPart is false, non-stocked parts are grouped by drawing
                         // number (F3001); otherwise by part number (F3000).
                         if (!isSplitByPart)
                         {
-                            volumeTemp = DealPackageSplitByDrawingNo(list1, pbodsPart, dicQty, dicCQty, settedParts, ref countSetted, ref index, temp, volumeTemp, ref cIndex);
+                            volumeTemp = DealPackageSplitByDrawingNo(mainPartInfo, pbodsPart, dicQty, dicCQty, settedParts, ref countSetted, ref index, qtyKey, volumeTemp, ref cIndex);
                         }
                         else
                         {
-                            volumeTemp = DealPackageSplitByPartNo(list1, pbodsPart, dicQty, dicCQty, settedParts, ref countSetted, ref index, temp, volumeTemp, ref cIndex);
+                            volumeTemp = DealPackageSplitByPartNo(mainPartInfo, pbodsPart, dicQty, dicCQty, settedParts, ref countSetted, ref index, qtyKey, volumeTemp, ref cIndex);
                         }
                     }
                 }
@@ -121,27 +121,27 @@ namespace Jalnovik.EDS.ConvertToPackage
         /// <summary>
         /// 分箱按照件的分配BOM
         /// </summary>
-        /// <param name="list1">非库存件表</param>
+        /// <param name="mainPartInfo">非库存件表</param>
         /// <param name="pbodsPart">PBODS对象</param>
         /// <param name="dicQty">需求数量统计列表</param>
         /// <param name="dicCQty">差异件列表</param>
         /// <param name="settedParts">非库存件列表</param>
         /// <param name="countSetted">已经体积计算值</param>
         /// <param name="index">库存件索引</param>
-        /// <param name="temp">跟Part相关的第一个任务件</param>
+        /// <param name="qtyKey">跟Part相关的第一个任务件</param>
         /// <param name="currentQty">当前需求体积</param>
         /// <param name="cIndex">非库存件索引</param>
         /// <returns></returns>
-        private double DealPackageSplitByDrawingNo(List<BomJoinPartBase> list1, BomJoinPartBase pbodsPart, Dictionary<BomJoinPartBase, double> dicQty,
-            Dictionary<string, double> dicCQty, List<string> settedParts, ref double countSetted, ref int index, BomJoinPartBase temp, double currentQty, ref int cIndex)
+        private double DealPackageSplitByDrawingNo(List<BomJoinPartBase> mainPartInfo, BomJoinPartBase pbodsPart, Dictionary<BomJoinPartBase, double> dicQty,
+            Dictionary<string, double> dicCQty, List<string> settedParts, ref double countSetted, ref int index, BomJoinPartBase qtyKey, double currentQty, ref int cIndex)
         {
             //第一种情况 需求的首个之前没有任何设置 这 数量大于 当前已设定的
             //实际数量=当前的数量-已经设置的数量
 
-            double realQTY = dicQty[temp] - countSetted;
+            double realQTY = dicQty[qtyKey] - countSetted;
 
             //当前需求数量=当前是第几件*差异件的装箱数*非任务件的数量
-            double currentQTY = currentQty * dicCQty[list1[cIndex].F3001];
+            double currentQTY = currentQty * dicCQty[mainPartInfo[cIndex].F3001];
 
             // Volume is in boxes and is turned into pieces by the per-box capacity of the drawing.
             // Example: 2 boxes at 5 per box gives 10 pieces.
@@ -150,7 +150,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                 // Demand is larger than the boxes can hold, so this package takes currentQTY and
                 // countSetted keeps what is placed. The row's Qty stays, as it is part of the
                 // lookup key that rows of the same BOM line share.
-                SetChildPart(pbodsPart, list1[cIndex]).Qty = (currentQTY).ToString(CommonMethod.QTYFORMAT);
+                SetChildPart(pbodsPart, mainPartInfo[cIndex]).Qty = (currentQTY).ToString(CommonMethod.QTYFORMAT);
                 countSetted += currentQTY;
                 // Returning 0 ends the caller's loop for this package.
                 currentQty = 0;
@@ -158,22 +158,22 @@ namespace Jalnovik.EDS.ConvertToPackage
             else
             {
                 double countTemp = 0;
-                string drawingNo = list1[cIndex].F3001;
-                // Consumes consecutive rows with the same drawing number, so list1 needs rows of
-                // one drawing to be next to each other.
-                while (currentQTY > 0 && cIndex < list1.Count && list1[cIndex].F3001 == drawingNo)
+                string drawingNo = mainPartInfo[cIndex].F3001;
+                // Consumes consecutive rows with the same drawing number, so mainPartInfo needs
+                // rows of one drawing to be next to each other.
+                while (currentQTY > 0 && cIndex < mainPartInfo.Count && mainPartInfo[cIndex].F3001 == drawingNo)
                 {
-                    BomJoinPartBase clonePart = SetChildPart(pbodsPart, list1[cIndex]);
+                    BomJoinPartBase clonePart = SetChildPart(pbodsPart, mainPartInfo[cIndex]);
                     int tempCIndex = cIndex;
                     // Copied index for the same lambda-capture reason as in SetPartToPBODS.
-                    temp = dicQty.Keys.FirstOrDefault(p => p.BomID == list1[tempCIndex].BomID && p.F3000 == list1[tempCIndex].F3000
-                        && p.Qty == list1[tempCIndex].Qty);
+                    qtyKey = dicQty.Keys.FirstOrDefault(p => p.BomID == mainPartInfo[tempCIndex].BomID && p.F3000 == mainPartInfo[tempCIndex].F3000
+                        && p.Qty == mainPartInfo[tempCIndex].Qty);
 
                     //如果存在真正的Bom
-                    if (temp != null && dicQty.ContainsKey(temp))
+                    if (qtyKey != null && dicQty.ContainsKey(qtyKey))
                     {
                         // If no key matches, realQTY keeps the value from the previous row.
-                        realQTY = dicQty[temp] - countSetted;
+                        realQTY = dicQty[qtyKey] - countSetted;
                     }
 
                     //当实际QTY>锁定当前件需要的QTY
@@ -219,52 +219,52 @@ namespace Jalnovik.EDS.ConvertToPackage
         /// <summary>
         /// 分箱按照状态的分配BOM
         /// </summary>
-        /// <param name="list1">非库存件表</param>
+        /// <param name="mainPartInfo">非库存件表</param>
         /// <param name="pbodsPart">PBODS对象</param>
         /// <param name="dicQty">需求数量统计列表</param>
         /// <param name="dicCQty">差异件列表</param>
         /// <param name="settedParts">非库存件列表</param>
         /// <param name="countSetted">已经体积计算值</param>
         /// <param name="index">库存件索引</param>
-        /// <param name="temp">跟Part相关的第一个任务件</param>
+        /// <param name="qtyKey">跟Part相关的第一个任务件</param>
         /// <param name="currentQty">当前需求体积</param>
         /// <param name="cIndex">非库存件索引</param>
         /// <returns></returns>
-        private double DealPackageSplitByPartNo(List<BomJoinPartBase> list1, BomJoinPartBase pbodsPart, Dictionary<BomJoinPartBase, double> dicQty,
-            Dictionary<string, double> dicCQty, List<string> settedParts, ref double countSetted, ref int index, BomJoinPartBase temp, double currentQty, ref int cIndex)
+        private double DealPackageSplitByPartNo(List<BomJoinPartBase> mainPartInfo, BomJoinPartBase pbodsPart, Dictionary<BomJoinPartBase, double> dicQty,
+            Dictionary<string, double> dicCQty, List<string> settedParts, ref double countSetted, ref int index, BomJoinPartBase qtyKey, double currentQty, ref int cIndex)
         {
             //第一种情况 需求的首个之前没有任何设置 这 数量大于 当前已设定的
             //实际数量=当前的数量-已经设置的数量
 
-            double realQTY = dicQty[temp] - countSetted;
+            double realQTY = dicQty[qtyKey] - countSetted;
 
             //当前需求数量=当前是第几件*差异件的装箱数*非任务件的数量
-            double currentQTY = currentQty * dicCQty[list1[cIndex].F3000];
+            double currentQTY = currentQty * dicCQty[mainPartInfo[cIndex].F3000];
 
             // Same flow as the drawing version, but the per-box capacity and grouping come from
             // the part number F3000.
             if (realQTY > currentQTY)
             {
-                SetChildPart(pbodsPart, list1[cIndex]).Qty = (currentQTY).ToString(CommonMethod.QTYFORMAT);
+                SetChildPart(pbodsPart, mainPartInfo[cIndex]).Qty = (currentQTY).ToString(CommonMethod.QTYFORMAT);
                 countSetted += currentQTY;
                 currentQty = 0;
             }
             else
             {
                 double countTemp = 0;
-                string partNo = list1[cIndex].F3000;
+                string partNo = mainPartInfo[cIndex].F3000;
                 // Consecutive rows with the same F3000 form one group.
-                while (currentQTY > 0 && cIndex < list1.Count && list1[cIndex].F3000 == partNo)
+                while (currentQTY > 0 && cIndex < mainPartInfo.Count && mainPartInfo[cIndex].F3000 == partNo)
                 {
-                    BomJoinPartBase clonePart = SetChildPart(pbodsPart, list1[cIndex]);
+                    BomJoinPartBase clonePart = SetChildPart(pbodsPart, mainPartInfo[cIndex]);
                     int tempCIndex = cIndex;
-                    temp = dicQty.Keys.FirstOrDefault(p => p.BomID == list1[tempCIndex].BomID && p.F3000 == list1[tempCIndex].F3000
-                        && p.Qty == list1[tempCIndex].Qty);
+                    qtyKey = dicQty.Keys.FirstOrDefault(p => p.BomID == mainPartInfo[tempCIndex].BomID && p.F3000 == mainPartInfo[tempCIndex].F3000
+                        && p.Qty == mainPartInfo[tempCIndex].Qty);
 
                     //如果存在真正的Bom
-                    if (temp != null && dicQty.ContainsKey(temp))
+                    if (qtyKey != null && dicQty.ContainsKey(qtyKey))
                     {
-                        realQTY = dicQty[temp] - countSetted;
+                        realQTY = dicQty[qtyKey] - countSetted;
                     }
 
                     //当实际QTY>锁定当前状态件需要的QTY
@@ -324,18 +324,19 @@ namespace Jalnovik.EDS.ConvertToPackage
             return result;
         }
 
-        private void MakeCPart(List<BomJoinPartBase> list, List<BomJoinPartBase> list1, BomJoinPartBase pbodsPart,
+        private void MakeCPart(List<BomJoinPartBase> allCurrentDrawingInfo, List<BomJoinPartBase> mainPartInfo, BomJoinPartBase pbodsPart,
             Dictionary<string, double> dicQty, Dictionary<string, double> dicCQty, double volume, double countSetted, List<string> settedParts, double currentQty, ref int index, ref double count)
         {
-            // index counts across both lists; values from list.Count upward point into list1.
-            int cIndex = index - list.Count;
-            if (cIndex < list1.Count && cIndex >= 0)
+            // index counts across both lists; values from allCurrentDrawingInfo.Count upward
+            // point into mainPartInfo.
+            int cIndex = index - allCurrentDrawingInfo.Count;
+            if (cIndex < mainPartInfo.Count && cIndex >= 0)
             {
-                BomJoinPartBase clonePart = new BomJoinPartBase(list1[cIndex], true);
+                BomJoinPartBase clonePart = new BomJoinPartBase(mainPartInfo[cIndex], true);
                 pbodsPart.ChildParts.Add(clonePart);
                 // Here dicQty is keyed by part number, not by part object as in SetPartToPBODS.
-                double realQTY = dicQty[list1[cIndex].F3000] - countSetted;
-                double currentQTY = currentQty * dicCQty[list1[cIndex].F3000];
+                double realQTY = dicQty[mainPartInfo[cIndex].F3000] - countSetted;
+                double currentQTY = currentQty * dicCQty[mainPartInfo[cIndex].F3000];
 
                 //如果实际的数量满足所需的C件数量 则跳出循环
                 if (realQTY > currentQTY)
@@ -350,18 +351,18 @@ namespace Jalnovik.EDS.ConvertToPackage
                     // The first pass fills the clone made above; each later pass adds a clone of
                     // its own row with that row's quantity.
                     bool allNotSame = false;
-                    for (; cIndex < list1.Count - 1; cIndex++)
+                    for (; cIndex < mainPartInfo.Count - 1; cIndex++)
                     {
                         //当下一个的图号与当前的不一致 则跳出循环
-                        if (list1[cIndex + 1].F3001 != list1[cIndex].F3001)
+                        if (mainPartInfo[cIndex + 1].F3001 != mainPartInfo[cIndex].F3001)
                         {
                             break;
                         }
                         if (allNotSame)
                         {
-                            clonePart = new BomJoinPartBase(list1[cIndex], true);
+                            clonePart = new BomJoinPartBase(mainPartInfo[cIndex], true);
                             pbodsPart.ChildParts.Add(clonePart);
-                            realQTY = dicQty[list1[cIndex].F3000];
+                            realQTY = dicQty[mainPartInfo[cIndex].F3000];
                         }
                         allNotSame = true;
                         //所需库存件的数量等于实际差额
@@ -376,9 +377,9 @@ namespace Jalnovik.EDS.ConvertToPackage
                 }
                 // After the loop, cIndex points at the last row checked, and that row's part
                 // number is the one recorded.
-                if (!settedParts.Contains(list1[cIndex].F3000))
+                if (!settedParts.Contains(mainPartInfo[cIndex].F3000))
                 {
-                    settedParts.Add(list1[cIndex].F3000);
+                    settedParts.Add(mainPartInfo[cIndex].F3000);
                 }
             }
         }
@@ -402,26 +403,26 @@ namespace Jalnovik.EDS.ConvertToPackage
                 string line = sr.ReadLine();
                 if (!string.IsNullOrEmpty(line))
                 {
-                    string[] temp = line.Split('\t');
+                    string[] fields = line.Split('\t');
                     // The first non-empty line fills parent itself; every later line becomes a
                     // direct child. Fields are tab-separated, and the third must parse as an int.
                     if (level == 1)
                     {
-                        parent.ParentNumber = temp[0];
-                        parent.F3000 = temp[1];
-                        parent.DrawingTypeCode = int.Parse(temp[2]);
-                        parent.F3001 = temp[3];
-                        parent.Qty = temp[4];
+                        parent.ParentNumber = fields[0];
+                        parent.F3000 = fields[1];
+                        parent.DrawingTypeCode = int.Parse(fields[2]);
+                        parent.F3001 = fields[3];
+                        parent.Qty = fields[4];
                     }
                     else
                     {
                         BomJoinPartBase bom = new BomJoinPartBase()
                         {
-                            ParentNumber = temp[0],
-                            F3000 = temp[1],
-                            DrawingTypeCode = int.Parse(temp[2]),
-                            F3001 = temp[3],
-                            Qty = temp[4]
+                            ParentNumber = fields[0],
+                            F3000 = fields[1],
+                            DrawingTypeCode = int.Parse(fields[2]),
+                            F3001 = fields[3],
+                            Qty = fields[4]
                         };
                         parent.ChildParts.Add(bom);
                     }
@@ -451,17 +452,17 @@ namespace Jalnovik.EDS.ConvertToPackage
                 string line = sr.ReadLine();
                 if (!string.IsNullOrEmpty(line))
                 {
-                    string[] temp = line.Split('\t');
+                    string[] fields = line.Split('\t');
                     FMPackageSplit model = new FMPackageSplit()
                     {
                         AutoID = i++,
-                        ChildDrawingNO = temp[0],
-                        TotalRange = temp[1],
-                        Volumescale = temp[2],
-                        PackBox = temp[3],
-                        MainPart = temp[4],
-                        ToPackNo = temp[5],
-                        ToCount = temp[6]
+                        ChildDrawingNO = fields[0],
+                        TotalRange = fields[1],
+                        Volumescale = fields[2],
+                        PackBox = fields[3],
+                        MainPart = fields[4],
+                        ToPackNo = fields[5],
+                        ToCount = fields[6]
                     };
                     result.Add(model);
                 }

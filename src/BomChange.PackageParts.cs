@@ -27,11 +27,11 @@ namespace Jalnovik.EDS.ConvertToPackage
             }
             var i = 0;
             int count = _dataBoms.Count(p => p.BomPaths.Count > 0);
-            var temp = 0;
+            var lineCount = 0;
             List<KeyValuePair<int, BomJoinPartBase>> entities = new List<KeyValuePair<int, BomJoinPartBase>>();
             // Each pass i attaches the parts at depth i of every path. The loop has no bound of
-            // its own and ends only once every path has reached its last level (temp == count). A
-            // path with no entries is left out of count, as it never counts toward temp.
+            // its own and ends only once every path has reached its last level (lineCount == count). A
+            // path with no entries is left out of count, as it never counts toward lineCount.
             for (i = 0; ; i++)
             {
                 // Pass 0 creates the root under DTXH and hangs every first-level path entry on it.
@@ -46,12 +46,12 @@ namespace Jalnovik.EDS.ConvertToPackage
                     entities.Add(new KeyValuePair<int, BomJoinPartBase>(root.ID, root));
                     foreach (var dataBom in _dataBoms)
                     {
-                        // temp counts paths whose final level is i. Each path is counted once, on
-                        // the pass that equals its last index, so temp == count only after the
+                        // lineCount counts paths whose final level is i. Each path is counted once, on
+                        // the pass that equals its last index, so lineCount == count only after the
                         // deepest path has been handled.
                         if (i == dataBom.BomPaths.Count - 1)
                         {
-                            temp++;
+                            lineCount++;
                         }
                         if (i <= dataBom.BomPaths.Count - 1)
                         {
@@ -76,7 +76,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                     {
                         if (i == dataBom.BomPaths.Count - 1)
                         {
-                            temp++;
+                            lineCount++;
                         }
                         if (i <= dataBom.BomPaths.Count - 1)
                         {
@@ -101,7 +101,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                         }
                     }
                 }
-                if (temp == count)
+                if (lineCount == count)
                 {
                     break;
                 }
@@ -174,10 +174,10 @@ namespace Jalnovik.EDS.ConvertToPackage
                     string[] array = specItems.Split(',');
                     foreach (var item in array)
                     {
-                        int temp;
-                        if (int.TryParse(item, out temp))
+                        int type;
+                        if (int.TryParse(item, out type))
                         {
-                            specErrorType.Add(temp);
+                            specErrorType.Add(type);
                         }
                     }
                 }

@@ -42,8 +42,8 @@ namespace Jalnovik.EDS.ConvertToPackage
             // Every data path that starts at the same head part is marked deleted and its second
             // node is copied under this one, so the first path seen for a head part ends up
             // holding the children of all of them.
-            var dbs = _dataBoms.Where(p => p.BomPaths.Count > 0 && p.BomPaths[0].F3000 == dataBom.BomPaths[0].F3000).ToList();
-            foreach (var dataBomSameHeadPath in dbs)
+            var sameHeadPaths = _dataBoms.Where(p => p.BomPaths.Count > 0 && p.BomPaths[0].F3000 == dataBom.BomPaths[0].F3000).ToList();
+            foreach (var dataBomSameHeadPath in sameHeadPaths)
             {
                 dataBomSameHeadPath.IsDelete = true;
                 // A second node is added only if the head has no child with the same PartGuid,
@@ -76,11 +76,11 @@ namespace Jalnovik.EDS.ConvertToPackage
             {
                 // A copy of the path node is inserted, not the node itself, so later changes to
                 // the tree leave the source path unchanged.
-                var temp = new BomJoinPartBase(list[index], true);
-                source.ChildParts.Add(temp);
+                var childCopy = new BomJoinPartBase(list[index], true);
+                source.ChildParts.Add(childCopy);
                 if (++index < list.Count)
                 {
-                    SetChildPart(temp, list, index);
+                    SetChildPart(childCopy, list, index);
                 }
             }
             else
@@ -136,7 +136,7 @@ namespace Jalnovik.EDS.ConvertToPackage
             int index = 0;
             int totalBomPathCount = _dataBoms.Count(p => p.BomPaths.Count > 0);
             int lineCount = 0;
-            List<KeyValuePair<int, BomJoinPartBase>> panPart = new List<KeyValuePair<int, BomJoinPartBase>>();
+            List<KeyValuePair<int, BomJoinPartBase>> attachedParts = new List<KeyValuePair<int, BomJoinPartBase>>();
             // The tree is built breadth first. Pass n attaches the node at depth n of every path
             // under its parent from pass n-1. The loop ends once every path has reached its last
             // node; a path with no node is left out of the total, as it never adds to lineCount.
@@ -165,7 +165,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                         rootBom.ChildRootGuid = Guid.NewGuid();
                         rootBom.DrawingTypeCode = (int)DrawingTypeCode.PMS; //部件
                     }
-                    panPart.Add(new KeyValuePair<int, BomJoinPartBase>(rootBom.ID, rootBom));
+                    attachedParts.Add(new KeyValuePair<int, BomJoinPartBase>(rootBom.ID, rootBom));
                     foreach (var item in _dataBoms)
                     {
                         // lineCount counts the paths whose last node is at this depth. For
@@ -182,7 +182,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                             item[index].ChildRootGuid = Guid.NewGuid();
                             item[index].ParentNumber = rootBom.F3000;
                             rootBom.ChildParts.Add(item[index]);
-                            panPart.Add(new KeyValuePair<int, BomJoinPartBase>(item[index].ID, item[index]));
+                            attachedParts.Add(new KeyValuePair<int, BomJoinPartBase>(item[index].ID, item[index]));
                         }
                     }
                 }
@@ -204,7 +204,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                             // The parent is found through the node at the previous depth of the
                             // same path. If that node was never attached, this path adds nothing
                             // at this depth.
-                            var currentBom = GetBomFromEntity(panPart, item[index - 1]);
+                            var currentBom = GetBomFromEntity(attachedParts, item[index - 1]);
                             if (currentBom != null)
                             {
                                 var isAlreadyMerged = false;
@@ -220,17 +220,17 @@ namespace Jalnovik.EDS.ConvertToPackage
                                 // branch.
                                 if (index == 1 && !isAlreadyMerged)
                                 {
-                                    var setOnefinalInOneBomPath = currentBom.ChildParts.FirstOrDefault(p => p.PartGuid == item[index].PartGuid
+                                    var matchingSibling = currentBom.ChildParts.FirstOrDefault(p => p.PartGuid == item[index].PartGuid
                                         && IsSamePath(p.ParentPathBomId, item[index].ParentPathBomId) && p.ID == item[index].ID
                                         && item[index].F3000 == p.F3000 && p.OrderId == item[index].OrderId && item[index].Qty == p.Qty);
 
-                                    if (setOnefinalInOneBomPath != null)
+                                    if (matchingSibling != null)
                                     {
                                         if (canMergeLineId.Contains(item[index].ID))
                                             continue;
                                             double itemQty = BusinessCommon.GetQty(item[index].Qty);
-                                        double setOnefinalInOneBomPathQty = BusinessCommon.GetQty(setOnefinalInOneBomPath.Qty);
-                                            setOnefinalInOneBomPath.Qty = (itemQty + setOnefinalInOneBomPathQty).ToString(CommonMethod.QTYFORMAT);
+                                        double matchingSiblingQty = BusinessCommon.GetQty(matchingSibling.Qty);
+                                            matchingSibling.Qty = (itemQty + matchingSiblingQty).ToString(CommonMethod.QTYFORMAT);
                                             canMergeLineId.Add(item[index].ID);
                                             continue;
                                     }
@@ -259,7 +259,7 @@ namespace Jalnovik.EDS.ConvertToPackage
                                     item[index].ParentNumber = currentBom.F3000;
                                     //所有子节点是平行的。
                                     currentBom.ChildParts.Add(item[index]);
-                                    panPart.Add(new KeyValuePair<int, BomJoinPartBase>(item[index].ID, item[index]));
+                                    attachedParts.Add(new KeyValuePair<int, BomJoinPartBase>(item[index].ID, item[index]));
                                     canMergeLineId.Add(item[index].ID);
                                 }
                             }
@@ -362,13 +362,13 @@ namespace Jalnovik.EDS.ConvertToPackage
                             //若不为新订货号，且下层件不为130
                             //报异常，说明包分解结果已经出现问题，仅仅生成文件，不报异常由用户核实文件并调整BOM层级
 
-                            var pbodsTree = new ErrorBom()
+                            var error = new ErrorBom()
                             {
                                 DrawingTypeCode = DrawingTypeCode.FM,
                                 ErrorType = ErrorType.FM_HASCHILDNOTPBODS,
                                 PartNo = fmRecalculate.F3000
                             };
-                            this.ConvertErrors.Add(pbodsTree);
+                            this.ConvertErrors.Add(error);
                         }
                     }
 
@@ -439,11 +439,11 @@ namespace Jalnovik.EDS.ConvertToPackage
                 {
                     foreach (var child3DGroup in child3DParts.GroupBy(p =>p.PartGuid))
                     {
-                        var temp = child3DGroup.ToList();
-                        var precChild = temp.FirstOrDefault();
-                        temp.Remove(precChild);
+                        var groupParts = child3DGroup.ToList();
+                        var precChild = groupParts.FirstOrDefault();
+                        groupParts.Remove(precChild);
 
-                        foreach (var item in temp)
+                        foreach (var item in groupParts)
                         {
                             childPart.ChildParts.Remove(item);
                             precChild.Qty = (Convert.ToDouble(precChild.Qty) + Convert.ToDouble(item.Qty)).ToString();

@@ -22,7 +22,7 @@ namespace Jalnovik.EDS.ConvertToPackage
         {
             // Copies each readable property from the source to the target with the same name, or
             // with the source name given in dic under the target's name.
-            Type temp = objSource.GetType();
+            Type sourceType = objSource.GetType();
             foreach (PropertyInfo pi in objDes.GetType().GetProperties())
             {
                 //排除的属性
@@ -37,10 +37,10 @@ namespace Jalnovik.EDS.ConvertToPackage
                 }
                 // Target properties with no source counterpart are skipped, and null values never
                 // overwrite the target.
-                PropertyInfo t = temp.GetProperty(sourceName);
-                if (t != null)
+                PropertyInfo sourceProperty = sourceType.GetProperty(sourceName);
+                if (sourceProperty != null)
                 {
-                    object value = t.GetValue(objSource, null);
+                    object value = sourceProperty.GetValue(objSource, null);
                     if (value != null)
                     {
                         // A failed set, for example from a type mismatch or a read-only property,
@@ -204,25 +204,25 @@ namespace Jalnovik.EDS.ConvertToPackage
             {
                 return string.Empty;
             }
-            object temp = pinfo.GetValue(partObj, null);
-            if (temp == null)
+            object value = pinfo.GetValue(partObj, null);
+            if (value == null)
             {
-                temp = string.Empty;
+                value = string.Empty;
             }
             // For these drawing type codes, any bracketed suffix is removed so values that differ
             // only in it give the same identifier.
             if (partObj.DrawingTypeCode == (int)DrawingTypeCode.A || partObj.DrawingTypeCode == (int)DrawingTypeCode.WS || partObj.DrawingTypeCode == (int)DrawingTypeCode.E || partObj.DrawingTypeCode == (int)DrawingTypeCode.EC)
             {
-                if (!string.IsNullOrEmpty("" + temp))
+                if (!string.IsNullOrEmpty("" + value))
                 {
                     string sourcePartNo;
                     string suffix;
-                    BusinessCommon.TryGet3DLoopName("" + temp, out  sourcePartNo, out suffix);
-                    temp = sourcePartNo;
+                    BusinessCommon.TryGet3DLoopName("" + value, out  sourcePartNo, out suffix);
+                    value = sourcePartNo;
                 }
             }
             // Example: item "12" mapped to column "F3000" with value "X" gives "12(F3000):X".
-            return string.Format("{0}({1}):{2}", pitem, partColumn, temp);
+            return string.Format("{0}({1}):{2}", pitem, partColumn, value);
         }
 
         /// <summary>
