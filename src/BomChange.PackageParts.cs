@@ -30,8 +30,9 @@ namespace Jalnovik.EDS.ConvertToPackage
             var lineCount = 0;
             List<KeyValuePair<int, BomJoinPartBase>> entities = new List<KeyValuePair<int, BomJoinPartBase>>();
             // Each pass i attaches the parts at depth i of every path. The loop has no bound of
-            // its own and ends only once every path has reached its last level (lineCount == count). A
-            // path with no entries is left out of count, as it never counts toward lineCount.
+            // its own and ends only once every path has reached its last level
+            // (lineCount == count). A path with no entries is left out of count, as it never
+            // counts toward lineCount.
             for (i = 0; ; i++)
             {
                 // Pass 0 creates the root under DTXH and hangs every first-level path entry on it.
@@ -46,9 +47,9 @@ namespace Jalnovik.EDS.ConvertToPackage
                     entities.Add(new KeyValuePair<int, BomJoinPartBase>(root.ID, root));
                     foreach (var dataBom in _dataBoms)
                     {
-                        // lineCount counts paths whose final level is i. Each path is counted once, on
-                        // the pass that equals its last index, so lineCount == count only after the
-                        // deepest path has been handled.
+                        // lineCount counts paths whose final level is i. Each path is counted
+                        // once, on the pass that equals its last index, so lineCount == count
+                        // only after the deepest path has been handled.
                         if (i == dataBom.BomPaths.Count - 1)
                         {
                             lineCount++;
